@@ -11,17 +11,14 @@ using System.Xml;
 using SelviRa.Core;
 using SelviRa.Core.Base;
 using SelviRa.Core.Helpers;
-using SelviRa.Core.ModelExtension;
 using SelviRa.Model.CodeGeneratorModels;
 using SelviRa.Model.Enums;
 using SelviRa.Model.InnerModel;
 using SelviRa.Model.InnerModel.ControllerMsgModels;
-using SelviRa.Model.InnerModel.MethodModels;
 using SelviRa.Model.InnerModel.VariableModel;
 using SelviRa.Model.Attributes;
 using SelviRa.Model.ExportModel;
 using SelviRa.Model.ExportModel.ControllerComponents.DdsController;
-using SelviRa.Model.ExportModel.ControllerComponents.EasylabController;
 using SelviRa.Toolkit.ViewMdoels;
 using SelviRa.Interfaces;
 using SelviRa.Interfaces.CodeGenerator;
@@ -32,7 +29,6 @@ using SelviRa.Core.ExtensionMethod;
 using Newtonsoft.Json;
 using SelviRa.CodeGenerator.Core.Interfaces;
 using SelviRa.CodeGenerator.Core;
-using SelviRa.Core.Interfaces;
 // add end
 namespace SelviRa.DDSComponents.ViewModels
 {
@@ -366,7 +362,7 @@ namespace SelviRa.DDSComponents.ViewModels
                                         List<SignalInMsg> msgList = JsonConvert.DeserializeObject<List<SignalInMsg>>(JsonConvert.SerializeObject(msgDataInfo.SignalInMsgs));
                                         foreach (var m in msgList)
                                         {
-                                            m.Guid = Guid.NewGuid().ToString().Replace("-", "");
+                                            m.Guid = System.Guid.NewGuid().ToString().Replace("-", "");
                                         }
                                         child.SignalInMsgs.AddRange(msgList);
                                         signalInMsg.SignalInMsgs.Add(child);

@@ -1,4 +1,3 @@
-using SelviRa.Core.Managers;
 using SelviRa.Interfaces;
 using SelviRa.Interfaces.CodeGenerator;
 using SelviRa.Model.CodeGeneratorModels;
@@ -69,8 +68,8 @@ namespace SelviRa.DDSComponents.ViewModels
         public class ResourceService : IPyCodeResourceService
         {
             DdsEndModel dataModel;
-            public List<Model.CodeGeneratorModels.LibResource> DependentLibs { get => throw new NotImplementedException(); }
-            public List<VariableInfoModel> InternalVariables { get => throw new NotImplementedException(); }
+            public List<Model.CodeGeneratorModels.LibResource> DependentLibs { get => new List<Model.CodeGeneratorModels.LibResource>(); }
+            public List<VariableInfoModel> InternalVariables { get => new List<VariableInfoModel>(); }
             /// <summary>
             /// Every key of the element model is copied onto the typed model, then
             /// ConvertCurrentType is read again explicitly as an int.
@@ -110,7 +109,7 @@ namespace SelviRa.DDSComponents.ViewModels
 
             public string GetImportCodeSnippet(ICodeManagementService varManageService)
             {
-                throw new NotImplementedException();
+                return "";
             }
 
             public string GetLogicCodeSnippet(ICodeManagementService varManageService)

@@ -1,9 +1,7 @@
 using SelviRa.Core.Helpers;
-using SelviRa.Core.Managers;
 using SelviRa.Interfaces;
 using SelviRa.Interfaces.CodeGenerator;
 using SelviRa.Model.Attributes;
-using SelviRa.Model.Configs;
 using SelviRa.Model.CodeGeneratorModels;
 using SelviRa.Model.ExportModel;
 using SelviRa.Model.ExportModel.ControllerComponents.DdsController;
@@ -16,11 +14,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using SelviRa.Toolkit.Managers;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using SelviRa.Model.Enums;
-using SelviRa.Core.Compiler.GeneratorInfo;
 
 namespace SelviRa.DDSComponents.ViewModels
 {
@@ -255,8 +251,8 @@ namespace SelviRa.DDSComponents.ViewModels
         public class ResourceService : IPyCodeResourceService
         {
             DdsFetchAllDataModel dataModel;
-            public List<Model.CodeGeneratorModels.LibResource> DependentLibs { get => throw new NotImplementedException(); }
-            public List<VariableInfoModel> InternalVariables { get => throw new NotImplementedException(); }
+            public List<Model.CodeGeneratorModels.LibResource> DependentLibs { get => new List<Model.CodeGeneratorModels.LibResource>(); }
+            public List<VariableInfoModel> InternalVariables { get => new List<VariableInfoModel>(); }
             public ResourceService(ElementModel DataModel)
             {
                 dataModel = new DdsFetchAllDataModel();
@@ -288,7 +284,7 @@ namespace SelviRa.DDSComponents.ViewModels
 
             public string GetImportCodeSnippet(ICodeManagementService varManageService)
             {
-                throw new NotImplementedException();
+                return "";
             }
 
             public string GetLogicCodeSnippet(ICodeManagementService varManageService)

@@ -13,7 +13,6 @@ using SelviRa.Model.ExportModel.ControllerComponents.DdsController;
 using SelviRa.Model.InnerModel;
 using SelviRa.Model.InnerModel.ControllerMsgModels;
 using SelviRa.Model.InnerModel.VariableModel;
-using SelviRa.Model.InnerObject;
 using SelviRa.Toolkit.Interfaces;
 using SelviRa.Toolkit.ViewMdoels;
 using SelviRa.Toolkit.Windows;
@@ -500,7 +499,7 @@ namespace SelviRa.DDSComponents.ViewModels
                                             var items=JsonConvert.DeserializeObject<List<SignalInMsg>>(JsonConvert.SerializeObject(item.SignalInMsgs));
                                             foreach (var item3 in items)
                                             {
-                                                item3.Guid = Guid.NewGuid().ToString().Replace("-", "");
+                                                item3.Guid = System.Guid.NewGuid().ToString().Replace("-", "");
                                             }
                                             signalInMsg.SignalInMsgs.AddRange(items);
 
@@ -609,7 +608,7 @@ namespace SelviRa.DDSComponents.ViewModels
                                         var items = JsonConvert.DeserializeObject<List<SignalInMsg>>(JsonConvert.SerializeObject(item.SignalInMsgs));
                                         foreach (var item3 in items)
                                         {
-                                            item3.Guid = Guid.NewGuid().ToString().Replace("-", "");
+                                            item3.Guid = System.Guid.NewGuid().ToString().Replace("-", "");
                                         }
                                         signalInMsg.SignalInMsgs.AddRange(items);
 

@@ -14,7 +14,6 @@ using SelviRa.Model.Enums;
 using SelviRa.Model.ExportModel;
 using SelviRa.Model.ExportModel.ControllerComponents.DdsController;
 using SelviRa.Model.InnerModel.VariableModel;
-using SelviRa.Toolkit.Models;
 using SelviRa.Toolkit.ViewMdoels;
 using Newtonsoft.Json;
 using System.IO;

@@ -3,7 +3,6 @@ using SelviRa.Core.ViewModels;
 using SelviRa.Interfaces;
 using SelviRa.Interfaces.CodeGenerator;
 using SelviRa.CodeGenerator.Core;
-using SelviRa.Core.Interfaces;
 using SelviRa.Model.Attributes;
 using SelviRa.Model.CodeGeneratorModels;
 using SelviRa.Model.ExportModel;

@@ -1,4 +1,3 @@
-using SelviRa.Core.Extensions;
 using SelviRa.Core.Helpers;
 using SelviRa.Model.ExportModel.ControllerComponents.DdsController;
 using SelviRa.Interfaces;

@@ -1,5 +1,4 @@
 using SelviRa.DDSComponents.ViewModels;
-using SelviRa.Model.InnerModel.StartConfig;
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;

@@ -6,7 +6,7 @@ using SelviRa.Model.ExportModel.ControllerComponents;
 using Prism.Mvvm;
 using System.Collections.Generic;
 
-namespace SelviRa.DDSComponents.Models.ExportModel
+namespace SelviRa.Model.ExportModel.ControllerComponents.DdsController
 {
     /// <summary>
     /// Export model for the DDS controller; its sendMsgs list is what the start component reads
