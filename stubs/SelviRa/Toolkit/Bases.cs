@@ -81,7 +81,7 @@ namespace SelviRa.Toolkit.ViewMdoels
 
         public virtual object GetAttribute(string AttributeName)
         {
-            return ObjHelper.MemberNames(this).Contains(AttributeName) ? this.GetProperty<object>(AttributeName) : null;
+            return this.GetProperty<object>(AttributeName);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace SelviRa.Toolkit.ViewMdoels
 
         public virtual List<string> GetVariableChangeList(List<string> Keys = null)
         {
-            return Keys == null ? new List<string>() : new List<string>(Keys);
+            return new List<string>();
         }
 
         /// <summary>
@@ -151,10 +151,12 @@ namespace SelviRa.Toolkit.ViewMdoels
         }
 
         /// <summary>
-        /// Told when another block of the design changed; blocks that follow it override this.
+        /// Told when another block of the design changed: the change may mend or break this block's
+        /// settings, so they are checked again. Blocks that follow it override this.
         /// </summary>
         public virtual void RefreshNotification(EditorItemBase designItem, RefreshTypes refreshType = RefreshTypes.Normal)
         {
+            CheckError();
         }
     }
 
@@ -178,6 +180,14 @@ namespace SelviRa.Toolkit.ViewMdoels
     public class LogicDesign : ILogicDesign
     {
         private readonly List<EditorItemBase> items = new List<EditorItemBase>();
+
+        /// <summary>
+        /// The design opened last is the host's current one.
+        /// </summary>
+        public LogicDesign()
+        {
+            EditorStudioViewModel.Instance.CurrentLogicDesign = this;
+        }
 
         public IEnumerable<ILogicDesignItem> TotalInvItems => items;
 

@@ -1,6 +1,7 @@
 // Stand-in for the host SDK's windows (SelviRa.Toolkit.Windows, SelviRa.Common.Controls).
 using System.Windows;
 using System.Windows.Controls;
+using SelviRa.Toolkit.ViewMdoels;
 
 namespace SelviRa.Toolkit.Windows
 {
@@ -9,11 +10,11 @@ namespace SelviRa.Toolkit.Windows
     /// </summary>
     public class SettingView : Window
     {
-        public SettingView(ControlTemplate template, object dataContext)
+        public SettingView(ControlTemplate template, EditorItemBase dataContext)
         {
-            Title = (dataContext as FrameworkElement)?.Name ?? dataContext?.GetType().Name;
+            Title = dataContext.DisplayName;
             SizeToContent = SizeToContent.WidthAndHeight;
-            WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            WindowStartupLocation = WindowStartupLocation.CenterScreen;
             DataContext = dataContext;
             Content = new Control { Template = template };
         }
