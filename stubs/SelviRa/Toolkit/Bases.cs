@@ -151,12 +151,10 @@ namespace SelviRa.Toolkit.ViewMdoels
         }
 
         /// <summary>
-        /// Told when another block of the design changed: the change may mend or break this block's
-        /// settings, so they are checked again. Blocks that follow it override this.
+        /// Told when another block of the design changed; blocks that follow it override this.
         /// </summary>
         public virtual void RefreshNotification(EditorItemBase designItem, RefreshTypes refreshType = RefreshTypes.Normal)
         {
-            CheckError();
         }
     }
 
