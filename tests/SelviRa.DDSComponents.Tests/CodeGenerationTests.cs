@@ -29,7 +29,7 @@ namespace SelviRa.DDSComponents.Tests
 
         private static string WithConfig(string file, Func<string> generate)
         {
-            File.WriteAllLines(file, new[] { "[convert]", "name = analysis", "ip = 10.0.0.7", "type = 2" });
+            File.WriteAllLines(file, new[] { "[convert]", "name = analysis", "ip = 127.0.0.1", "type = 2" });
             try
             {
                 return generate();
