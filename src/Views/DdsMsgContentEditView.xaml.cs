@@ -35,6 +35,7 @@ namespace SelviRa.DDSComponents.Views
         public DdsMsgContentEditView()
         {
             this.InitializeComponent();
+            this.Initialize();
         }
 
         /// <summary>
