@@ -1,6 +1,7 @@
 // Stand-in for Telerik UI for WPF (not served by the registry): a tree list built on the standard TreeView, and a menu item.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,6 +9,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Markup;
+using System.Windows.Media;
 using Telerik.Windows.Controls.TreeListView;
 
 [assembly: XmlnsDefinition("http://schemas.telerik.com/2008/xaml/presentation", "Telerik.Windows.Controls")]
@@ -76,7 +78,7 @@ namespace Telerik.Windows.Controls
 
     /// <summary>
     /// A tree whose rows show a cell per column under a header row. The children of a row are its
-    /// item's ChildItemsPath member.
+    /// item's ChildItemsPath member. Ctrl+click adds a row to the selection, or takes it out.
     /// </summary>
     public class RadTreeListView : TreeView
     {
@@ -127,7 +129,12 @@ namespace Telerik.Windows.Controls
             set { Select(this, value); }
         }
 
-        public IList SelectedItems => SelectedItem == null ? new object[0] : new[] { SelectedItem };
+        /// <summary>
+        /// The selected row's item and those added to it with Ctrl+click.
+        /// </summary>
+        private readonly List<object> selectedItems = new List<object>();
+
+        public IList SelectedItems => selectedItems;
 
         public object CurrentItem => SelectedItem;
 
@@ -158,6 +165,21 @@ namespace Telerik.Windows.Controls
             }
         }
 
+        /// <summary>
+        /// Shows the realised rows under the given rows whose items are in SelectedItems as selected.
+        /// </summary>
+        private void ShowSelection(ItemsControl rows)
+        {
+            foreach (object child in rows.Items)
+            {
+                if (rows.ItemContainerGenerator.ContainerFromItem(child) is TreeViewItem row)
+                {
+                    row.Background = selectedItems.Contains(child) ? SystemColors.HighlightBrush : Brushes.Transparent;
+                    ShowSelection(row);
+                }
+            }
+        }
+
         protected override void OnInitialized(EventArgs e)
         {
             FrameworkElementFactory row = new FrameworkElementFactory(typeof(GridViewRowPresenter));
@@ -175,7 +197,30 @@ namespace Telerik.Windows.Controls
         protected override void OnSelectedItemChanged(RoutedPropertyChangedEventArgs<object> e)
         {
             base.OnSelectedItemChanged(e);
+            if (Keyboard.Modifiers != ModifierKeys.Control)
+            {
+                selectedItems.Clear();
+            }
+            if (e.NewValue != null && !selectedItems.Contains(e.NewValue))
+            {
+                selectedItems.Add(e.NewValue);
+            }
+            ShowSelection(this);
             SelectionChanged?.Invoke(this, new SelectionChangeEventArgs(SelectedItemChangedEvent, this));
+        }
+
+        /// <summary>
+        /// Ctrl+click on a selected row other than the current one takes it out of the selection.
+        /// </summary>
+        protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnPreviewMouseLeftButtonDown(e);
+            object item = (ContainerFromElement(null, (DependencyObject)e.OriginalSource) as TreeViewItem)?.DataContext;
+            if (Keyboard.Modifiers == ModifierKeys.Control && item != SelectedItem && selectedItems.Remove(item))
+            {
+                ShowSelection(this);
+                e.Handled = true;
+            }
         }
 
         /// <summary>

@@ -93,7 +93,8 @@ namespace SelviRa.Core.Helpers
         }
 
         /// <summary>
-        /// fcicd.xml read again; a topic that is among the given ones keeps the given block code.
+        /// fcicd.xml read again; a topic that is among the given ones keeps the given block code and
+        /// message Guid, and its signals keep the Guids of the given signals of the same name and level.
         /// </summary>
         public List<DdsTopicMessage> RefreshFcIcd(List<DdsTopicMessage> topics)
         {
@@ -104,9 +105,24 @@ namespace SelviRa.Core.Helpers
                 if (given != null)
                 {
                     topic.BlockCode = given.BlockCode;
+                    topic.MsgDataInfo.Guid = given.MsgDataInfo.Guid;
+                    KeepGuids(topic.MsgDataInfo.SignalInMsgs, given.MsgDataInfo.SignalInMsgs);
                 }
             }
             return result;
+        }
+
+        static void KeepGuids(List<SignalInMsg> signals, List<SignalInMsg> given)
+        {
+            foreach (SignalInMsg signal in signals)
+            {
+                SignalInMsg old = given.FirstOrDefault(x => x.Name == signal.Name);
+                if (old != null)
+                {
+                    signal.Guid = old.Guid;
+                    KeepGuids(signal.SignalInMsgs, old.SignalInMsgs);
+                }
+            }
         }
     }
 

@@ -105,7 +105,7 @@ namespace SelviRa.Model.InnerModel
     /// </summary>
     public class MsgDataBindingEditInfo
     {
-        public string selectMsgGuid;
+        public string selectMsgGuid = "";
 
         public MsgDataType dataType;
 

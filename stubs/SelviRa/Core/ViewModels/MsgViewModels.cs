@@ -24,6 +24,7 @@ namespace SelviRa.Core.ViewModels
         {
             this.signals = signals;
             NewObservableSignalInMsgs = new ObservableCollection<SignalInMsgViewModel>(signals.Select(x => new SignalInMsgViewModel(x, this)));
+            Renumber();
             InsertItem = new DelegateCommand<object>(x => Insert((int)x, new SignalInMsg { Name = "Signal" + (NewObservableSignalInMsgs.Count + 1), EncodingMode = EncodingMode.Default }));
             RecalculateStartBit = new DelegateCommand<object>(x => Recalculate(NewObservableSignalInMsgs.IndexOf(x as SignalInMsgViewModel)));
             BatchModificationItems = new DelegateCommand<object>(BatchModify);
@@ -39,7 +40,8 @@ namespace SelviRa.Core.ViewModels
         public DelegateCommand<object> InsertItem { get; }
 
         /// <summary>
-        /// From the given row on, each StartBit follows the previous row's StartBit + BitLength.
+        /// From the given row on, each StartBit follows the previous row's StartBit + BitLength; the
+        /// first row of a signal's list starts at that signal's StartBit.
         /// </summary>
         public DelegateCommand<object> RecalculateStartBit { get; }
 
@@ -70,6 +72,10 @@ namespace SelviRa.Core.ViewModels
 
         internal void Recalculate(int from)
         {
+            if (from <= 0 && this is SignalInMsgViewModel owner && NewObservableSignalInMsgs.Count > 0)
+            {
+                NewObservableSignalInMsgs[0].StartBit = owner.StartBit;
+            }
             for (int i = Math.Max(from, 1); i < NewObservableSignalInMsgs.Count; i++)
             {
                 SignalInMsgViewModel previous = NewObservableSignalInMsgs[i - 1];
