@@ -354,7 +354,7 @@ namespace SelviRa.Core.ViewModels
             {
                 if (SetProperty(ref selectMsg, value))
                 {
-                    info.selectMsgGuid = value?.MsgDataInfo.Guid;
+                    info.selectMsgGuid = value?.MsgDataInfo.Guid ?? "";
                     LoadBindings();
                 }
             }
