@@ -51,9 +51,9 @@ namespace SelviRa.DDSComponents.ViewModels
         {
             DdsEndModel model = new DdsEndModel();
             base.ExportProperties(model);
-            // First() throws if no item in the design has the guid of the related controller, so
-            // export requires this block to be linked to one.
-            model.fatherGuid = this.LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).First().Guid;
+            // fatherGuid stays null if no item in the design has the guid of the related
+            // controller.
+            model.fatherGuid = this.LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).FirstOrDefault()?.Guid;
             return model;
         }
 

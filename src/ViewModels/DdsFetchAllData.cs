@@ -237,8 +237,8 @@ namespace SelviRa.DDSComponents.ViewModels
             base.ExportProperties(model);
             model.SourceMessageListVariableGuid = SelectedVariableItem?.Guid;
             model.ResultGuid = ResultVariableItem?.Guid;
-            // First() throws when no design item matches RelevanceControllerGuid.
-            model.fatherGuid = this.LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).First().Guid;
+            // fatherGuid stays null when no design item matches RelevanceControllerGuid.
+            model.fatherGuid = this.LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).FirstOrDefault()?.Guid;
             return model;
         }
         public override List<ICodeResourceService> GetCodeResourceServices(ElementModel DataModel)
@@ -256,8 +256,8 @@ namespace SelviRa.DDSComponents.ViewModels
             public ResourceService(ElementModel DataModel)
             {
                 dataModel = new DdsFetchAllDataModel();
-                // Only these four properties are read from the element model; Guid and Name are
-                // not set here.
+                dataModel.Guid = Core.Helpers.ObjHelper.GetProperty<string>(DataModel, "Guid");
+                dataModel.Name = Core.Helpers.ObjHelper.GetProperty<string>(DataModel, "Name");
                 dataModel.fatherGuid = Core.Helpers.ObjHelper.GetProperty<string>(DataModel, "fatherGuid");
                 dataModel.SourceMessageListVariableGuid = Core.Helpers.ObjHelper.GetProperty<string>(DataModel, "SourceMessageListVariableGuid");
                 dataModel.ResultGuid = Core.Helpers.ObjHelper.GetProperty<string>(DataModel, "ResultGuid");

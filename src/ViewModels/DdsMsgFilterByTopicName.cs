@@ -117,7 +117,10 @@ namespace SelviRa.DDSComponents.ViewModels
                         // Before switching back to the full view, conditions edited in the
                         // filtered view are written into the current topic tree and cached.
                         UpdateFilterConditionsToAllSignalInMsgs(DispayFilteMsgDataInfo.SignalInMsgs, ref DdsTopicMessage.MsgDataInfo.SignalInMsgs);
-                        this.TopicName2DdsTopicMessage[TopicName].MsgDataInfo = DdsTopicMessage?.MsgDataInfo;
+                        if (this.TopicName2DdsTopicMessage.ContainsKey(TopicName))
+                        {
+                            this.TopicName2DdsTopicMessage[TopicName].MsgDataInfo = DdsTopicMessage?.MsgDataInfo;
+                        }
                     }
                     RaisePropertyChanged("MsgStruct");
                 }
@@ -928,9 +931,11 @@ namespace SelviRa.DDSComponents.ViewModels
                                 UpdateFilterConditionsToAllSignalInMsgs(DispayFilteMsgDataInfo.SignalInMsgs, ref DdsTopicMessage.MsgDataInfo.SignalInMsgs);
                             }
 
-                            // This throws if the current topic was never cached by a MsgStruct
-                            // read.
-                            this.TopicName2DdsTopicMessage[TopicName].MsgDataInfo = DdsTopicMessage?.MsgDataInfo;
+                            // A topic never cached by a MsgStruct read is not in the cache.
+                            if (this.TopicName2DdsTopicMessage.ContainsKey(TopicName))
+                            {
+                                this.TopicName2DdsTopicMessage[TopicName].MsgDataInfo = DdsTopicMessage?.MsgDataInfo;
+                            }
 
 
                             LastLoadDdsTopicMessages.Clear();
@@ -1375,8 +1380,8 @@ namespace SelviRa.DDSComponents.ViewModels
                             {
                                 // For array-coded parents the word offset comes from the parent's
                                 // StartBit, not the signal's. Worked example: StartBit 31 gives
-                                // (31+1)/16 = 2, shown as "0002".
-                                tmpi = (sig.StartBit + 1) / 16;
+                                // 31/16 = 1, shown as "0001".
+                                tmpi = sig.StartBit / 16;
                                 offset = tmpi.ToString("0000");
 
                                 // A one-bit signal is labelled as "offset-bitN" and a wider one as
@@ -1386,16 +1391,13 @@ namespace SelviRa.DDSComponents.ViewModels
                             }
                             else
                             {
-                                // The word offset is (StartBit+1)/16, so a signal at bit 15 counts
-                                // as word 1 and bit 14 as word 0. Changing this shifts every
-                                // reported data-bit label.
-                                tmpi = (siganl.StartBit + 1) / 16;
+                                // The word offset is StartBit/16, so bits 0 to 15 count as word 0.
+                                tmpi = siganl.StartBit / 16;
                                 offset = tmpi.ToString("0000");
 
 
                                 // The bit position is taken inside the 16-bit word. Worked
-                                // example: StartBit 20 gives word 1 and position 20-16 = 4. For
-                                // StartBit 15 it gives 15-16 = -1.
+                                // example: StartBit 20 gives word 1 and position 20-16 = 4.
                                 var startLoction =siganl.StartBit - tmpi * 16;
 
                                 des = siganl.BitLength == 1 ? string.Format("{0}-{1}bit", offset, startLoction) : string.Format("{0}-bit{1}~{2}", offset, startLoction, startLoction + siganl.BitLength - 1);
@@ -1637,7 +1639,7 @@ namespace SelviRa.DDSComponents.ViewModels
                             printstr2 += "if((NotMatchFilterConditionData" + item.Variable + item.Expression + ") is False):" + "\r\n";
 
                             printstr2 += tabSig + "printNoMatchStr = (\"主题：" + dataModel.TopicName + " 消息号：" + dataModel.DdsTopicMessage.BlockCode;
-                            printstr2 += " 数据名：" + item.Name + " 数据位：" + item.DataBits + "的" + "\"" + "+ \"==\"+str(" + item.ExpectedValue + ")+\"条件不通过\")" + "\r\n";
+                            printstr2 += " 数据名：" + item.Name + " 数据位：" + item.DataBits + "的" + "\"" + "+ \"==" + item.ExpectedValue + "条件不通过\")" + "\r\n";
 
                             printstr2 += tabSig + "print (printNoMatchStr.decode('utf-8').encode('gbk'))\r\n";
 
@@ -1658,10 +1660,9 @@ namespace SelviRa.DDSComponents.ViewModels
                                 }
 
                                 int addvoer = 0;
-                                // Substring(0, 3) throws when the expression is shorter than three
-                                // characters. Filter conditions must therefore hold at least three
-                                // characters before code generation runs.
-                                if (split.Contains(item.Expression.Substring(0, 3).Trim()))
+                                // At most the first three characters are compared, so a shorter
+                                // expression such as "<5" is read whole.
+                                if (split.Contains(item.Expression.Substring(0, Math.Min(3, item.Expression.Length)).Trim()))
                                 {
                                     addvoer = 1;
                                 }
@@ -1704,7 +1705,7 @@ namespace SelviRa.DDSComponents.ViewModels
 
                                 int addvoer = 0;
                                 string sp1 = "";
-                                if (split.Contains(item.Expression.Substring(0, 3).Trim()))
+                                if (split.Contains(item.Expression.Substring(0, Math.Min(3, item.Expression.Length)).Trim()))
                                 {
                                     addvoer = 1;
                                     if (item.Expression.Substring(0, 3) == "and")
@@ -1777,7 +1778,7 @@ namespace SelviRa.DDSComponents.ViewModels
                             vars2 += tabSig + "PrintData.Name= " + "\"" + item.Name + "\"" + "\r\n";
                             vars2 += tabSig + "PrintData.DataBits= " + "\"" + item.DataBits + "\"" + "\r\n";
 
-                            vars2 += tabSig + "PrintData.ExpectedValue= str(" + item.ExpectedValue + ")" + "\r\n";
+                            vars2 += tabSig + "PrintData.ExpectedValue= " + "\"" + item.ExpectedValue + "\"" + "\r\n";
                             vars2 += tabSig + "PrintData.Explain= " + "\"" + item.Explain + "\"" + "\r\n";
 
                             vars2 += tabSig + "GetFilterConditionDicCode.append(PrintData)" + "\r\n";

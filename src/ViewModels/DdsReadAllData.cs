@@ -283,9 +283,9 @@ namespace SelviRa.DDSComponents.ViewModels
             base.ExportProperties(model);
             model.SourceMessageListVariableGuid = SelectedVariableItem?.Guid;
             model.ResultGuid = ResultVariableItem?.Guid;
-            // First() throws if no item in LogicDesign.TotalInvItems has RelevanceControllerGuid,
-            // so export requires the relevance controller to be present in the design.
-            model.fatherGuid = LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).First().Guid;
+            // fatherGuid stays null if no item in LogicDesign.TotalInvItems has
+            // RelevanceControllerGuid.
+            model.fatherGuid = LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).FirstOrDefault()?.Guid;
             return model;
         }
 

@@ -242,9 +242,8 @@ namespace SelviRa.DDSComponents.ViewModels
     {
       if (LogicDesign != null)
       {
-        // First() is used here, unlike the FirstOrDefault() in loadIcdMsgs, so a missing parent
-        // controller throws instead of being skipped.
-        fatherController = LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).First();
+        // As in loadIcdMsgs, a missing parent controller is skipped.
+        fatherController = LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).FirstOrDefault();
         if (fatherController != null)
         {
           sendMsgs = (List<MsgDds>)fatherController.GetAttribute("sendMsgs");
@@ -266,8 +265,8 @@ namespace SelviRa.DDSComponents.ViewModels
           }
         }
       }
-      // The same lookup again; it runs even when LogicDesign is null.
-      model.fatherGuid = LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).First().Guid;
+      // The same lookup again; fatherGuid stays null without a design or parent controller.
+      model.fatherGuid = LogicDesign?.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).FirstOrDefault()?.Guid;
       return model;
     }
 
@@ -335,6 +334,8 @@ namespace SelviRa.DDSComponents.ViewModels
         // Rebuilt from the exported property bag, so code generation depends only on what
         // ExportProperties wrote.
         dataModel = new DdsSendDataModel();
+        dataModel.Guid = DataModel.GetProperty<string>("Guid");
+        dataModel.Name = DataModel.GetProperty<string>("Name");
         dataModel.msgDataBindingEditInfo = DataModel.GetProperty<MsgDataBindingEditInfo>("msgDataBindingEditInfo");
         dataModel.sendMsg = DataModel.GetProperty<MsgDds>("sendMsg");
         dataModel.fatherGuid = DataModel.GetProperty<string>("fatherGuid");
@@ -381,7 +382,11 @@ namespace SelviRa.DDSComponents.ViewModels
         MsgDataInfo sendMsg = new MsgDataInfo(); //发送消息的信号
 
 
-        // sendMsg is not checked for null; an export with no matched message makes this throw.
+        // An export with no matched message generates no code.
+        if (dataModel.sendMsg == null)
+        {
+          return codeSnippet;
+        }
         sendMsg = dataModel.sendMsg.msg;
         msgName = dataModel.sendMsg.msg.Name;
 

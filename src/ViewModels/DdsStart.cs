@@ -401,11 +401,11 @@ namespace SelviRa.DDSComponents.ViewModels
 
         public void openSetting()
         {
-            // When sendMsgs is still null the method does nothing at all, even though loadddsFile
-            // would fetch it; only an already-loaded list gets refreshed.
+            // The controller's list is fetched first, so a list that was null before is loaded
+            // again.
+            loadddsFile();
             if (sendMsgs != null)
             {
-                loadddsFile();
 
                 if (sendMsgs != null && sendMsgs.Count() != 0)
                 {
@@ -576,14 +576,15 @@ namespace SelviRa.DDSComponents.ViewModels
 
                         // Takes ticked topics from the full list, so topics hidden by the current
                         // filter still count as selected when the dialog is confirmed.
-                        List<FilterConiditionDisplayViewModel> ids = AllFilterConiditionsList.FindAll(x => x.IsCheck == true);  //筛选已选择的主题
+                        // Without a loaded topic list nothing is ticked.
+                        List<FilterConiditionDisplayViewModel> ids = AllFilterConiditionsList?.FindAll(x => x.IsCheck == true) ?? new List<FilterConiditionDisplayViewModel>();  //筛选已选择的主题
 
                         SeleteTopicNameList = ids.Select(x => x.TopicName).ToList();
 
 
                         foreach (var item in SeleteTopicNameList)
                         {
-                            foreach (MsgDds msgDds in sendMsgs)
+                            foreach (MsgDds msgDds in sendMsgs ?? new List<MsgDds>())
                             {
                                 if (item == msgDds.TopicName)
                                 {
@@ -747,9 +748,8 @@ namespace SelviRa.DDSComponents.ViewModels
 
             dataModel1.SeleteTopicNameList = this.SeleteTopicNameList;
             dataModel1.TopicsBlockCodeDic = this.TopicsBlockCodeDic;
-            // Null when the linked controller is no longer in the design; this line reads
-            // LogicDesign without a null check.
-            dataModel1.fatherGuid = LogicDesign.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).FirstOrDefault()?.Guid;
+            // Null when there is no design or the linked controller is no longer in it.
+            dataModel1.fatherGuid = LogicDesign?.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).FirstOrDefault()?.Guid;
 
             return dataModel1;
         }

@@ -188,24 +188,26 @@ namespace SelviRa.DDSComponents.Views
             if (this.treeList.SelectedItem == null)
                 return;
 
-            // Same SelectedIndex adjustment as for inserting. A value of 0 becomes the row count,
-            // and any other value is decremented.
-            if (SelectedIndex == 0)
+            // Same SelectedIndex adjustment as for inserting, on a copy so that a later insert
+            // still starts from the selected row's Id. A value of 0 becomes the row count, and
+            // any other value is decremented.
+            int selectedIndex = SelectedIndex;
+            if (selectedIndex == 0)
             {
-                SelectedIndex = this.treeList.Items.Count;
+                selectedIndex = this.treeList.Items.Count;
             }
             else
             {
-                SelectedIndex = SelectedIndex - 1;
+                selectedIndex = selectedIndex - 1;
             }
 
             // A top-level row is recalculated by the message view model, and a nested row by its
             // parent signal. In both cases the selected row is passed to the command.
             if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is MsgDataInfoViewModel)
             {
-                if (((MsgDataInfoViewModel)this.DataContext).NewObservableSignalInMsgs.Count < SelectedIndex)
+                if (((MsgDataInfoViewModel)this.DataContext).NewObservableSignalInMsgs.Count < selectedIndex)
                 {
-                    SelectedIndex = ((MsgDataInfoViewModel)this.DataContext).NewObservableSignalInMsgs.Count;
+                    selectedIndex = ((MsgDataInfoViewModel)this.DataContext).NewObservableSignalInMsgs.Count;
                 }
 
                 //重新计算起点位
@@ -327,6 +329,9 @@ namespace SelviRa.DDSComponents.Views
         /// <param name="e"></param>
         private void OnBatchModification(object sender, RadRoutedEventArgs e)
         {
+            if (this.treeList.SelectedItem == null)
+                return;
+
             // A batch edit goes to the owner of the selected row: the message for a top-level row,
             // the parent signal for a nested one. The whole tree is passed to the command.
             if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is MsgDataInfoViewModel)
@@ -362,6 +367,8 @@ namespace SelviRa.DDSComponents.Views
             // The selected item is saved before the move and selected again afterwards, so the
             // selection follows the row to its new position.
             SignalInMsgViewModel selectedItem = this.treeList.SelectedItem as SignalInMsgViewModel;
+            if (selectedItem == null)
+                return;
 
             if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is MsgDataInfoViewModel parent)
             {
@@ -383,6 +390,8 @@ namespace SelviRa.DDSComponents.Views
         {
             // The selection is kept across the move in the same way as for moving up.
             SignalInMsgViewModel selectedItem = this.treeList.SelectedItem as SignalInMsgViewModel;
+            if (selectedItem == null)
+                return;
 
             if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is MsgDataInfoViewModel)
             {
@@ -407,6 +416,8 @@ namespace SelviRa.DDSComponents.Views
         {
             // Same save-and-restore of the selection as in OnUpMoveItem.
             SignalInMsgViewModel selectedItem = this.treeList.SelectedItem as SignalInMsgViewModel;
+            if (selectedItem == null)
+                return;
 
             if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is MsgDataInfoViewModel parent)
             {
@@ -428,6 +439,8 @@ namespace SelviRa.DDSComponents.Views
         {
             // Same save-and-restore of the selection as in OnDownMoveItem.
             SignalInMsgViewModel selectedItem = this.treeList.SelectedItem as SignalInMsgViewModel;
+            if (selectedItem == null)
+                return;
 
             if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is MsgDataInfoViewModel)
             {

@@ -94,6 +94,8 @@ namespace SelviRa.DDSComponents.Tests
             Assert.Contains(Tab + "for key,value in  v_c0ffee.TopicsBlockCodeDic.items():", code);
             Assert.Contains(Tab + Tab + "for dataitem in v_b10c_Variable1:", code);
             Assert.Contains(Tab + Tab + Tab + "v_b10c_Variable2=False", code);
+            var block = new DdsFetchAllData.ResourceService(new DdsFetchAllDataModel { Guid = Block, Name = "fetch" }).GetBlockResourceModel(null);
+            Assert.Equal((Block, "fetch"), (block.Guid, block.Name));
         }
 
         [Fact]
@@ -159,6 +161,15 @@ namespace SelviRa.DDSComponents.Tests
             Assert.Contains(Tab + "sendData = v_m1_Icd.pack()\r\n" + Tab + "v_c0ffee.Publish_Data(\"Nav\",sendData)\r\n", code);
         }
 
+        [Fact]
+        public void DdsSendDataKeepsItsIdentityAndSendsNothingWhenItsMessageIsGone()
+        {
+            var model = new DdsSendDataModel { Guid = Block, Name = "send", fatherGuid = Controller, msgDataBindingEditInfo = new MsgDataBindingEditInfo { selectMsgGuid = "gone" } };
+            var block = new DdsSendData.ResourceService(model).GetBlockResourceModel(NoVariables);
+            Assert.Equal((Block, "send"), (block.Guid, block.Name));
+            Assert.Equal("", block.Code.Trim());
+        }
+
         /// <summary>
         /// Exports a filter on topic Nav and generates its code with the variables and structures
         /// the filter block declares.
@@ -222,6 +233,18 @@ namespace SelviRa.DDSComponents.Tests
             Assert.Contains(Tab + "PrintData.DataBits= \"0000-bit8~11\"", code);
             Assert.Contains(Tab + Tab + Tab + "row.Cells[1].Content = \"0x12\"", code);
             Assert.Contains("v_m1_Icd = C_m1()", service.GetImportCodeSnippet(null));
+        }
+
+        [Fact]
+        public void DdsMsgFilterByTopicNameReportsATwoCharacterRelationalCondition()
+        {
+            var msg = Nav();
+            msg.SignalInMsgs[0].FilterCondition = "<5";
+            var (service, manager) = Filter(msg, true, "");
+            string code = service.GetBlockResourceModel(manager).Code;
+            Assert.Contains(Tab + Tab + "if(parseData.s_0005<5):", code);
+            Assert.Contains(Tab + "PrintData.ExpectedValue= \"<5\"", code);
+            Assert.Contains("的\"+ \"==<5条件不通过\")", code);
         }
     }
 }
