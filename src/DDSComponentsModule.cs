@@ -23,10 +23,10 @@ namespace SelviRa.DDSComponents
         {
             IRegionManager regionManager = containerProvider.Resolve<IRegionManager>();
 
-            string DdsAssebmlyInfoName = "DDSAssembly";
+            string DdsAssemblyInfoName = "DDSAssembly";
 
             //获取DDS程序集信息
-            string ddsAssemblyJson = AssemblyHelper.GetAssemblyJson(DdsAssebmlyInfoName, null);
+            string ddsAssemblyJson = AssemblyHelper.GetAssemblyJson(DdsAssemblyInfoName, null);
 
             if (!string.IsNullOrEmpty(ddsAssemblyJson))
             {
@@ -34,7 +34,7 @@ namespace SelviRa.DDSComponents
                 foreach (var item in ddsAssemblyModel.Components)
                 {
                     // Every component is stamped with the assembly name it was read from.
-                    item.AssemblyName = DdsAssebmlyInfoName;
+                    item.AssemblyName = DdsAssemblyInfoName;
                     // Components with no FatherController are top-level. All others go to the
                     // controller component list.
                     if (string.IsNullOrEmpty(item.FatherController))

@@ -103,8 +103,8 @@ namespace SelviRa.DDSComponents.ViewModels
             {
                 // Without a code service, only the guid and name are returned, with no code body.
                 if (varManageService == null) return new BlockResourceModel(dataModel.Guid, dataModel.Name);
-                string bllockCode = varManageService.Indent(this.GetLogicCodeSnippet(varManageService), 1);
-                return new BlockResourceModel(dataModel.Guid, dataModel.Name, bllockCode);
+                string blockCode = varManageService.Indent(this.GetLogicCodeSnippet(varManageService), 1);
+                return new BlockResourceModel(dataModel.Guid, dataModel.Name, blockCode);
             }
 
             public string GetImportCodeSnippet(ICodeManagementService varManageService)

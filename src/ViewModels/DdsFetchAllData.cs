@@ -45,23 +45,23 @@ namespace SelviRa.DDSComponents.ViewModels
             // editor.
             GetVariablesName(); 
         }
-        VariableInfoModel _selectedVarialbeItem;
+        VariableInfoModel _selectedVariableItem;
         [CloneParameterAttribute(CloneMode.Full)]
         public VariableInfoModel SelectedVariableItem
         {
             get
             {
-                if (_selectedVarialbeItem == null)
+                if (_selectedVariableItem == null)
                 {
                     // Defaults to the first variable that GetVariables returns; First() throws if
                     // that list is empty.
-                    _selectedVarialbeItem = GetVariables().First();
+                    _selectedVariableItem = GetVariables().First();
                 }
-                return _selectedVarialbeItem;
+                return _selectedVariableItem;
             }
             set
             {
-                SetProperty(ref _selectedVarialbeItem,value);
+                SetProperty(ref _selectedVariableItem,value);
             }
         }
         public string SeleteVaribleGuid="";
@@ -278,8 +278,8 @@ namespace SelviRa.DDSComponents.ViewModels
             public BlockResourceModel GetBlockResourceModel(ICodeManagementService varManageService)
             {
                 if (varManageService == null) return new BlockResourceModel(dataModel.Guid, dataModel.Name);
-                string bllockCode = varManageService.Indent(this.GetLogicCodeSnippet(varManageService), 1);
-                return new BlockResourceModel(dataModel.Guid, dataModel.Name, bllockCode);
+                string blockCode = varManageService.Indent(this.GetLogicCodeSnippet(varManageService), 1);
+                return new BlockResourceModel(dataModel.Guid, dataModel.Name, blockCode);
             }
 
             public string GetImportCodeSnippet(ICodeManagementService varManageService)

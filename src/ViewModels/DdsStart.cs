@@ -270,7 +270,7 @@ namespace SelviRa.DDSComponents.ViewModels
         /// Reads only the currently displayed topics, so ticked topics hidden by the search or
         /// filter are left out of the selection.
         /// </summary>
-        public bool UpdateSelectTopicNmaeList()
+        public bool UpdateSelectTopicNameList()
         {
             SeleteTopicNameList = new List<string>();
             foreach (var topic in DisplayFilterConiditions)
@@ -295,7 +295,7 @@ namespace SelviRa.DDSComponents.ViewModels
             return null;
         }
 
-        public void loadddsFile()
+        public void loadDdsFile()
         {
             if (LogicDesign != null)
             {
@@ -335,7 +335,7 @@ namespace SelviRa.DDSComponents.ViewModels
                     // Loads the controller messages first so the first read of the dictionary is
                     // built from current data; the first topic name wins and later duplicates are
                     // skipped.
-                    loadddsFile();
+                    loadDdsFile();
 
                     _topicDic = new Dictionary<string, string>();
                     if (sendMsgs != null)
@@ -403,7 +403,7 @@ namespace SelviRa.DDSComponents.ViewModels
         {
             // The controller's list is fetched first, so a list that was null before is loaded
             // again.
-            loadddsFile();
+            loadDdsFile();
             if (sendMsgs != null)
             {
 
@@ -547,7 +547,7 @@ namespace SelviRa.DDSComponents.ViewModels
                     #endregion
 
                     //更新选择的主题列表
-                    UpdateSelectTopicNmaeList();
+                    UpdateSelectTopicNameList();
 
                     //根据筛选类型 更新显示
                     DisplayFilterConiditionsChange();

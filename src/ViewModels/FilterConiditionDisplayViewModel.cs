@@ -35,7 +35,7 @@ namespace SelviRa.DDSComponents.ViewModels
                     {
                         // The parent's topic list is updated before the "all" state is
                         // recalculated, so it always reflects this change.
-                        Parent.UpdateSelectTopicNmaeList();
+                        Parent.UpdateSelectTopicNameList();
 
                         // While the parent is applying "check all" itself, the "all" state is not
                         // recalculated, which avoids feeding the change back to it.
@@ -95,9 +95,9 @@ namespace SelviRa.DDSComponents.ViewModels
         /// <summary>
         /// 更新父级的列表
         /// </summary>
-        public void UpdateSelectTopicNmaeList()
+        public void UpdateSelectTopicNameList()
         {
-            if (Parent != null) Parent.UpdateSelectTopicNmaeList();
+            if (Parent != null) Parent.UpdateSelectTopicNameList();
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace SelviRa.DDSComponents.Views
             // Click fires after the binding has written IsCheck, so the topic name list is rebuilt
             // from the new state.
             FilterConiditionDisplayViewModel filterConidition = (sender as FrameworkElement).DataContext as FilterConiditionDisplayViewModel;
-            filterConidition.UpdateSelectTopicNmaeList();
+            filterConidition.UpdateSelectTopicNameList();
         }
     }
 }

@@ -161,26 +161,26 @@ namespace SelviRa.DDSComponents.ViewModels
 
 
 
-        private MsgDataInfoViewModel _MsgStuct;
+        private MsgDataInfoViewModel _MsgStruct;
         public MsgDataInfoViewModel MsgStruct
         {
             get
             {
-                if (_MsgStuct == null)
+                if (_MsgStruct == null)
                 {
                     // Created on first read from the current model.msg; assigning a new value
                     // writes its MsgDataInfo back into model.msg so the view model and the model
                     // stay in step.
-                    _MsgStuct = new MsgDataInfoViewModel(model.msg,this);
+                    _MsgStruct = new MsgDataInfoViewModel(model.msg,this);
                 }
-                return _MsgStuct;
+                return _MsgStruct;
             }
             set
             {
-                if (_MsgStuct != value)
+                if (_MsgStruct != value)
                 {
-                    _MsgStuct = value;
-                    model.msg = _MsgStuct.MsgDataInfo;
+                    _MsgStruct = value;
+                    model.msg = _MsgStruct.MsgDataInfo;
                     RaisePropertyChanged(nameof(MsgStruct));
                 }
             }
