@@ -116,7 +116,7 @@ namespace SelviRa.DDSComponents.ViewModels
                     {
                         // Before switching back to the full view, conditions edited in the
                         // filtered view are written into the current topic tree and cached.
-                        UpdateFilterConditionsToAllSignalInMsgs(DispayFilteMsgDataInfo.SignalInMsgs, ref DdsTopicMessage.MsgDataInfo.SignalInMsgs);
+                        UpdateFilterConditionsToAllSignalInMsgs(DisplayFilterMsgDataInfo.SignalInMsgs, ref DdsTopicMessage.MsgDataInfo.SignalInMsgs);
                         if (this.TopicName2DdsTopicMessage.ContainsKey(TopicName))
                         {
                             this.TopicName2DdsTopicMessage[TopicName].MsgDataInfo = DdsTopicMessage?.MsgDataInfo;
@@ -297,7 +297,7 @@ namespace SelviRa.DDSComponents.ViewModels
             }
         }
 
-        MsgDataInfo DispayFilteMsgDataInfo = new MsgDataInfo();
+        MsgDataInfo DisplayFilterMsgDataInfo = new MsgDataInfo();
 
         MsgDataInfoViewModel _MsgStruct;
 
@@ -357,11 +357,11 @@ namespace SelviRa.DDSComponents.ViewModels
                         {
                             List<SignalInMsg> tmpSignal = DeepCopyByXml(_MsgStruct.MsgDataInfo.SignalInMsgs);
 
-                            SignalInMsg filterCodition = GetFilterCondition(tmpSignal);
-                            DispayFilteMsgDataInfo.SignalInMsgs = filterCodition.SignalInMsgs;
+                            SignalInMsg filterCondition = GetFilterCondition(tmpSignal);
+                            DisplayFilterMsgDataInfo.SignalInMsgs = filterCondition.SignalInMsgs;
 
 
-                            _MsgStruct = new MsgDataInfoViewModel(DispayFilteMsgDataInfo, this);
+                            _MsgStruct = new MsgDataInfoViewModel(DisplayFilterMsgDataInfo, this);
 
                         }
 
@@ -461,78 +461,78 @@ namespace SelviRa.DDSComponents.ViewModels
                         else
                         {
                             LoadDdsTopicMessages.Clear();
-                            var list1 = ReadXmlHelper.LoadIcdFromXml(@".\fcicd.xml", "");
+                            var msgDataInfos = ReadXmlHelper.LoadIcdFromXml(@".\fcicd.xml", "");
                             var topicCsvFileInfo = ReadXlsHelper.LoadTopicInfo(@".\topic.csv");
                             var copyInfoDic = ReadXlsHelper.LoadTopicCopyInfo(@".\copy.csv");
-                            foreach (var item in list1)
+                            foreach (var item in msgDataInfos)
                             {
-                                var topicName = item.Name.Split('_');
-                                if (topicName.Count() > 0)
+                                var nameParts = item.Name.Split('_');
+                                if (nameParts.Count() > 0)
                                 {
-                                    if (topicCsvFileInfo.DeviceName2DeviceNumberDic.ContainsKey(topicName[0]))
+                                    if (topicCsvFileInfo.DeviceName2DeviceNumberDic.ContainsKey(nameParts[0]))
                                     {
                                         // Topic names get a device-number prefix when the first
                                         // '_' segment names a known device. Copy-info and
                                         // block-code lookups below use this prefixed name.
-                                        item.Name = topicCsvFileInfo.DeviceName2DeviceNumberDic[topicName[0]] + "-" + item.Name;
+                                        item.Name = topicCsvFileInfo.DeviceName2DeviceNumberDic[nameParts[0]] + "-" + item.Name;
                                     }
                                 }
                          
-                                copyInfoDic.TryGetValue(item.Name,out var list );
+                                copyInfoDic.TryGetValue(item.Name,out var copyInfos );
                                
                                
-                                if (list!=null)
+                                if (copyInfos!=null)
                                 {
-                                    foreach (var item1 in list)
+                                    foreach (var copyInfo in copyInfos)
                                     {
 
-                                        SignalInMsg Msg = new SignalInMsg();
-                                        Msg.EncodingMode = EncodingMode.DataArrayCopy;
-                                        Msg.ArrayLength = item1.CircleCount;
-                                        Msg.Name = item.Mark;
+                                        SignalInMsg arraySignal = new SignalInMsg();
+                                        arraySignal.EncodingMode = EncodingMode.DataArrayCopy;
+                                        arraySignal.ArrayLength = copyInfo.CircleCount;
+                                        arraySignal.Name = item.Mark;
 
                                         
-                                        for (int j = 0; j < item1.CircleCount; j++)
+                                        for (int j = 0; j < copyInfo.CircleCount; j++)
                                         {
                                             SignalInMsg signalInMsg = new SignalInMsg();
                                             signalInMsg.EncodingMode = EncodingMode.DataArray_Arr;
                                             signalInMsg.Name = item.Mark + "_" + j;
                                             // A JSON round trip gives each repeat its own signal
                                             // objects. Fresh Guids keep the copies distinct.
-                                            var items=JsonConvert.DeserializeObject<List<SignalInMsg>>(JsonConvert.SerializeObject(item.SignalInMsgs));
-                                            foreach (var item3 in items)
+                                            var copiedSignals=JsonConvert.DeserializeObject<List<SignalInMsg>>(JsonConvert.SerializeObject(item.SignalInMsgs));
+                                            foreach (var copiedSignal in copiedSignals)
                                             {
-                                                item3.Guid = System.Guid.NewGuid().ToString().Replace("-", "");
+                                                copiedSignal.Guid = System.Guid.NewGuid().ToString().Replace("-", "");
                                             }
-                                            signalInMsg.SignalInMsgs.AddRange(items);
+                                            signalInMsg.SignalInMsgs.AddRange(copiedSignals);
 
                                            
 
-                                            Msg.SignalInMsgs.Add(signalInMsg);
+                                            arraySignal.SignalInMsgs.Add(signalInMsg);
                                         }
                                        
                                         // BitLength covers all repeats. Worked example: 32 bits
                                         // repeated 4 times gives 128.
-                                        Msg.BitLength = item.GetBitLength() * item1.CircleCount;
+                                        arraySignal.BitLength = item.GetBitLength() * copyInfo.CircleCount;
 
                                         // The signals are replaced by a single array wrapper. A
                                         // second copy-info entry would wrap the already-wrapped
                                         // signals.
                                         item.SignalInMsgs.Clear();
-                                        item.SignalInMsgs.Add(Msg);
+                                        item.SignalInMsgs.Add(arraySignal);
                                     }
                                 }
                                
-                                var item2 = new DdsTopicMessage();
+                                var topic = new DdsTopicMessage();
 
-                                item2.MsgDataInfo = item;
-                                item2.TopicName = item.Name;
+                                topic.MsgDataInfo = item;
+                                topic.TopicName = item.Name;
                                 if (topicCsvFileInfo.topicName2messageNumberDic.ContainsKey(item.Name))
                                 {
-                                    item2.BlockCode = topicCsvFileInfo.topicName2messageNumberDic[item.Name];
+                                    topic.BlockCode = topicCsvFileInfo.topicName2messageNumberDic[item.Name];
                                 }
 
-                                LoadDdsTopicMessages.Add(item2);
+                                LoadDdsTopicMessages.Add(topic);
                             }
                         }
                         // The cache shares this same list instance with every later component.
@@ -579,62 +579,62 @@ namespace SelviRa.DDSComponents.ViewModels
                     else
                     {
                         LoadDdsTopicMessages.Clear();
-                        var list1 = ReadXmlHelper.LoadIcdFromXml(@".\fcicd.xml", "");
+                        var msgDataInfos = ReadXmlHelper.LoadIcdFromXml(@".\fcicd.xml", "");
                         var topicCsvFileInfo = ReadXlsHelper.LoadTopicInfo(@".\topic.csv");
                         var copyInfoDic = ReadXlsHelper.LoadTopicCopyInfo(@".\copy.csv");
-                        foreach (var item in list1)
+                        foreach (var item in msgDataInfos)
                         {
-                            var topicName = item.Name.Split('_');
-                            if (topicName.Count() > 0)
+                            var nameParts = item.Name.Split('_');
+                            if (nameParts.Count() > 0)
                             {
-                                if (topicCsvFileInfo.DeviceName2DeviceNumberDic.ContainsKey(topicName[0]))
+                                if (topicCsvFileInfo.DeviceName2DeviceNumberDic.ContainsKey(nameParts[0]))
                                 {
-                                    item.Name = topicCsvFileInfo.DeviceName2DeviceNumberDic[topicName[0]] + "-" + item.Name;
+                                    item.Name = topicCsvFileInfo.DeviceName2DeviceNumberDic[nameParts[0]] + "-" + item.Name;
                                 }
                             }
-                            copyInfoDic.TryGetValue(item.Name, out var list);
+                            copyInfoDic.TryGetValue(item.Name, out var copyInfos);
 
-                            if (list != null)
+                            if (copyInfos != null)
                             {
-                                foreach (var item1 in list)
+                                foreach (var copyInfo in copyInfos)
                                 {
-                                    SignalInMsg Msg = new SignalInMsg();
-                                    Msg.EncodingMode = EncodingMode.DataArrayCopy;
-                                    Msg.ArrayLength = item1.CircleCount;
-                                    Msg.Name = item.Mark;
+                                    SignalInMsg arraySignal = new SignalInMsg();
+                                    arraySignal.EncodingMode = EncodingMode.DataArrayCopy;
+                                    arraySignal.ArrayLength = copyInfo.CircleCount;
+                                    arraySignal.Name = item.Mark;
 
-                                    for (int j = 0; j < item1.CircleCount; j++)
+                                    for (int j = 0; j < copyInfo.CircleCount; j++)
                                     {
                                         SignalInMsg signalInMsg = new SignalInMsg();
                                         signalInMsg.EncodingMode = EncodingMode.DataArray_Arr;
                                         signalInMsg.Name = item.Mark + "_" + j;
-                                        var items = JsonConvert.DeserializeObject<List<SignalInMsg>>(JsonConvert.SerializeObject(item.SignalInMsgs));
-                                        foreach (var item3 in items)
+                                        var copiedSignals = JsonConvert.DeserializeObject<List<SignalInMsg>>(JsonConvert.SerializeObject(item.SignalInMsgs));
+                                        foreach (var copiedSignal in copiedSignals)
                                         {
-                                            item3.Guid = System.Guid.NewGuid().ToString().Replace("-", "");
+                                            copiedSignal.Guid = System.Guid.NewGuid().ToString().Replace("-", "");
                                         }
-                                        signalInMsg.SignalInMsgs.AddRange(items);
+                                        signalInMsg.SignalInMsgs.AddRange(copiedSignals);
 
-                                        Msg.SignalInMsgs.Add(signalInMsg);
+                                        arraySignal.SignalInMsgs.Add(signalInMsg);
                                     }
 
-                                    Msg.BitLength = item.GetBitLength() * item1.CircleCount;
+                                    arraySignal.BitLength = item.GetBitLength() * copyInfo.CircleCount;
 
                                     item.SignalInMsgs.Clear();
-                                    item.SignalInMsgs.Add(Msg);
+                                    item.SignalInMsgs.Add(arraySignal);
                                 }
                             }
 
-                            var item2 = new DdsTopicMessage();
+                            var topic = new DdsTopicMessage();
 
-                            item2.MsgDataInfo = item;
-                            item2.TopicName = item.Name;
+                            topic.MsgDataInfo = item;
+                            topic.TopicName = item.Name;
                             if (topicCsvFileInfo.topicName2messageNumberDic.ContainsKey(item.Name))
                             {
-                                item2.BlockCode = topicCsvFileInfo.topicName2messageNumberDic[item.Name];
+                                topic.BlockCode = topicCsvFileInfo.topicName2messageNumberDic[item.Name];
                             }
 
-                            LoadDdsTopicMessages.Add(item2);
+                            LoadDdsTopicMessages.Add(topic);
                         }
                     }
                     StaticLoadDdsTopicHelper.historyDdsTopicMessages = LoadDdsTopicMessages;
@@ -689,7 +689,7 @@ namespace SelviRa.DDSComponents.ViewModels
 
         SignalInMsg GetFilterCondition(List<SignalInMsg> signalInMsgs)
         {
-            SignalInMsg tmp = new SignalInMsg();
+            SignalInMsg result = new SignalInMsg();
             foreach (var item in signalInMsgs)
             {
                 if (item.EncodingMode == EncodingMode.DataArray)
@@ -700,7 +700,7 @@ namespace SelviRa.DDSComponents.ViewModels
                     item.SignalInMsgs.RemoveAll(Condition);
                     if (item.SignalInMsgs.Count!=0)
                     {
-                        tmp.SignalInMsgs.Add(item);
+                        result.SignalInMsgs.Add(item);
                     }
                     
                 }
@@ -708,19 +708,19 @@ namespace SelviRa.DDSComponents.ViewModels
                 {
                     if (item.FilterCondition != "")
                     {
-                        tmp.SignalInMsgs.Add(item);
+                        result.SignalInMsgs.Add(item);
                     }
                 }
 
                
             }
-            return tmp;
+            return result;
         }
         MsgDataInfo GetFilterDdsMsgDataInfo()
         {
             MsgDataInfo result = new MsgDataInfo();
 
-            MsgDataInfoViewModel tmp = new MsgDataInfoViewModel(new MsgDataInfo(), this);
+            MsgDataInfoViewModel emptyMsgViewModel = new MsgDataInfoViewModel(new MsgDataInfo(), this);
 
             string name = "";
             // Four fixed header rows come first. The IDs all come from an empty view model, so
@@ -749,8 +749,8 @@ namespace SelviRa.DDSComponents.ViewModels
                 SignalInMsg signalInMsg = new SignalInMsg();
                 signalInMsg.Name = name;
                 signalInMsg.IsBnrHasSymbol = true;
-                signalInMsg.Id = tmp.NewObservableSignalInMsgs.Count == 0 ? 1
-                    : tmp.NewObservableSignalInMsgs.ToList().Max(x => x.Id) + 1;
+                signalInMsg.Id = emptyMsgViewModel.NewObservableSignalInMsgs.Count == 0 ? 1
+                    : emptyMsgViewModel.NewObservableSignalInMsgs.ToList().Max(x => x.Id) + 1;
          
                 result.SignalInMsgs.Add(signalInMsg);
             }
@@ -928,7 +928,7 @@ namespace SelviRa.DDSComponents.ViewModels
 
                             if (!IsDispalyAll)
                             {
-                                UpdateFilterConditionsToAllSignalInMsgs(DispayFilteMsgDataInfo.SignalInMsgs, ref DdsTopicMessage.MsgDataInfo.SignalInMsgs);
+                                UpdateFilterConditionsToAllSignalInMsgs(DisplayFilterMsgDataInfo.SignalInMsgs, ref DdsTopicMessage.MsgDataInfo.SignalInMsgs);
                             }
 
                             // A topic never cached by a MsgStruct read is not in the cache.
@@ -1204,7 +1204,7 @@ namespace SelviRa.DDSComponents.ViewModels
             }
             if (string.IsNullOrEmpty(HistoryVarName))
             {
-                var count1 = 0;
+                var suffix = 0;
                 // The default name is used as-is whenever no existing variable holds it,
                 // regardless of the argument.
                 if (varNames.Where(x => x.Value == "提取的消息列表").Count() == 0)
@@ -1218,13 +1218,13 @@ namespace SelviRa.DDSComponents.ViewModels
                 }
                 else
                 {
-                    var pre = name;
+                    var baseName = name;
                     // Numeric suffixes are appended until the name is unique. Worked example: "X"
                     // taken gives "X_1", and if that is also taken, "X_2".
                     while (varNames.ContainsValue(name))
                     {
-                        count1++;
-                        name = string.Format("{0}_{1}", pre, count1);
+                        suffix++;
+                        name = string.Format("{0}_{1}", baseName, suffix);
                     }
                 }
                 // The chosen name is cached, so later calls return it without re-checking
@@ -1250,16 +1250,16 @@ namespace SelviRa.DDSComponents.ViewModels
         public override List<ICodeResourceService> GetCodeResourceServices(ElementModel DataModel)
         {
             var result = new List<ICodeResourceService>();
-            var tmp = new ResourceService(DataModel);
+            var service = new ResourceService(DataModel);
             var libResourceModel = new LibResourceModel(LibTypeEnum.Binary, "Message", ImportTypeEnum.Normal, AssemblyName, "WINDHOVER_Message");
 
-            tmp.LibResourceModels.Add(new LibResourceModel(LibTypeEnum.Normal, "copy", ImportTypeEnum.None, null, null));
-            tmp.LibResourceModels.Add(libResourceModel);
+            service.LibResourceModels.Add(new LibResourceModel(LibTypeEnum.Normal, "copy", ImportTypeEnum.None, null, null));
+            service.LibResourceModels.Add(libResourceModel);
 
-            tmp.DependentLibs.Add(new PythonLibResource(libResourceModel));
-            tmp.DependentLibs.Add(new PythonLibResource(new LibResourceModel(LibTypeEnum.Normal, "copy", ImportTypeEnum.None, null, null)));
+            service.DependentLibs.Add(new PythonLibResource(libResourceModel));
+            service.DependentLibs.Add(new PythonLibResource(new LibResourceModel(LibTypeEnum.Normal, "copy", ImportTypeEnum.None, null, null)));
 
-            result.Add(tmp);
+            result.Add(service);
             return result;
         }
 
@@ -1322,43 +1322,43 @@ namespace SelviRa.DDSComponents.ViewModels
 
                 List<PrintData> result = new List<PrintData>();
 
-                foreach (var siganl in signalInMsgs)
+                foreach (var signal in signalInMsgs)
                 {
-                    if (siganl.SignalInMsgs.Count > 0)
+                    if (signal.SignalInMsgs.Count > 0)
                     {
 
-                        var memberStr = pyPrefixName + "." + GetRealMemberStrInObjectDefine(structureInfoModel, siganl.Name);
+                        var memberStr = pyPrefixName + "." + GetRealMemberStrInObjectDefine(structureInfoModel, signal.Name);
                         // Child structures are found by the signal's Guid. When no structure
                         // matches, that subtree's conditions are dropped.
-                        var tmp = allStructureInfoModels.Where(x => x.Guid == siganl.Guid).FirstOrDefault();
+                        var childStructure = allStructureInfoModels.Where(x => x.Guid == signal.Guid).FirstOrDefault();
 
-                        if (tmp != null)
+                        if (childStructure != null)
                         {
                             // Union compares by reference, so this simply concatenates the new
                             // PrintData objects.
-                            result = result.Union(GetFilterConditionDic(siganl.SignalInMsgs, tmp, memberStr, allStructureInfoModels)).ToList();
+                            result = result.Union(GetFilterConditionDic(signal.SignalInMsgs, childStructure, memberStr, allStructureInfoModels)).ToList();
 
                         }
                     }
                     else
                     {
-                        if (siganl.FilterCondition != "" && structureInfoModel != null)
+                        if (signal.FilterCondition != "" && structureInfoModel != null)
                         {
-                            var Variable = pyPrefixName + "." + GetRealMemberStrInObjectDefine(structureInfoModel, siganl.Name);
-                            var Expression = siganl.FilterCondition;
+                            var Variable = pyPrefixName + "." + GetRealMemberStrInObjectDefine(structureInfoModel, signal.Name);
+                            var Expression = signal.FilterCondition;
 
                             string Explain = "";
                             // The expected value is the condition with every "==" removed. Worked
                             // example: "==5" becomes "5", which is then looked up as an enum
                             // meaning.
-                            string tmpStr = Expression.Replace("==", "");
+                            string expectedValue = Expression.Replace("==", "");
 
-                            if (siganl.EnumMeannings.Any())
+                            if (signal.EnumMeannings.Any())
                             {
-                                if (int.TryParse(tmpStr, out int result1))
+                                if (int.TryParse(expectedValue, out int enumValue))
                                 {
-                                    result1 = int.Parse(tmpStr);
-                                    var item = siganl.EnumMeannings.FirstOrDefault(i => i.Enum == result1);
+                                    enumValue = int.Parse(expectedValue);
+                                    var item = signal.EnumMeannings.FirstOrDefault(i => i.Enum == enumValue);
                                     if (item != null)
                                     {
                                         Explain = item.Meanning;
@@ -1370,46 +1370,46 @@ namespace SelviRa.DDSComponents.ViewModels
 
                             // The parent signal is looked up only among the top-level signals.
                             // Deeper nesting falls through to the per-word branch.
-                            var sig = dataModel.DdsTopicMessage.MsgDataInfo.SignalInMsgs.FirstOrDefault(i => i.Guid == structureInfoModel.Guid);
+                            var parentSignal = dataModel.DdsTopicMessage.MsgDataInfo.SignalInMsgs.FirstOrDefault(i => i.Guid == structureInfoModel.Guid);
 
                             string offset = "";
-                            int tmpi = 0;
-                            string des = "";
+                            int wordOffset = 0;
+                            string dataBits = "";
 
-                            if (sig!=null&&sig.EncodingMode==EncodingMode.DataArray)
+                            if (parentSignal!=null&&parentSignal.EncodingMode==EncodingMode.DataArray)
                             {
                                 // For array-coded parents the word offset comes from the parent's
                                 // StartBit, not the signal's. Worked example: StartBit 31 gives
                                 // 31/16 = 1, shown as "0001".
-                                tmpi = sig.StartBit / 16;
-                                offset = tmpi.ToString("0000");
+                                wordOffset = parentSignal.StartBit / 16;
+                                offset = wordOffset.ToString("0000");
 
                                 // A one-bit signal is labelled as "offset-bitN" and a wider one as
                                 // "offset-bitN~M". Worked example: StartBit 3 with BitLength 4
                                 // gives "bit3~6".
-                                des = siganl.BitLength == 1 ? string.Format("{0}-bit{1}", offset, siganl.StartBit) : string.Format("{0}-bit{1}~{2}", offset, siganl.StartBit, siganl.StartBit + siganl.BitLength - 1);
+                                dataBits = signal.BitLength == 1 ? string.Format("{0}-bit{1}", offset, signal.StartBit) : string.Format("{0}-bit{1}~{2}", offset, signal.StartBit, signal.StartBit + signal.BitLength - 1);
                             }
                             else
                             {
                                 // The word offset is StartBit/16, so bits 0 to 15 count as word 0.
-                                tmpi = siganl.StartBit / 16;
-                                offset = tmpi.ToString("0000");
+                                wordOffset = signal.StartBit / 16;
+                                offset = wordOffset.ToString("0000");
 
 
                                 // The bit position is taken inside the 16-bit word. Worked
                                 // example: StartBit 20 gives word 1 and position 20-16 = 4.
-                                var startLoction =siganl.StartBit - tmpi * 16;
+                                var startLocation =signal.StartBit - wordOffset * 16;
 
-                                des = siganl.BitLength == 1 ? string.Format("{0}-{1}bit", offset, startLoction) : string.Format("{0}-bit{1}~{2}", offset, startLoction, startLoction + siganl.BitLength - 1);
+                                dataBits = signal.BitLength == 1 ? string.Format("{0}-{1}bit", offset, startLocation) : string.Format("{0}-bit{1}~{2}", offset, startLocation, startLocation + signal.BitLength - 1);
                             }
 
                             result.Add(new PrintData()
                             {
                                 Variable = Variable,
                                 Expression = Expression,
-                                Name = siganl.Name,
-                                DataBits = des,
-                                ExpectedValue = tmpStr,
+                                Name = signal.Name,
+                                DataBits = dataBits,
+                                ExpectedValue = expectedValue,
                                 Explain = Explain,
                             });
 
@@ -1570,19 +1570,19 @@ namespace SelviRa.DDSComponents.ViewModels
                 string SrcMessageList = varManageService.GetVarName(dataModel.SourceMessageListVariableGuid);
                 string FilterMessage = varManageService.GetVarName(dataModel.FilterMessageListVariableGuid);
 
-                string vars2 = "";
+                string reportCode = "";
                 string isOKPartCode = "";
                 // These are the fixed member names of the built-in header structure, in
                 // GetStructures order: topic name, time stamp, time and data.
-                string filterCodition = "s_0001";
+                string topicName = "s_0001";
                 string timeStamp = "s_0002";
-                string time1 = "s_0003";
+                string time = "s_0003";
                 string dataName = "s_0004";
 
-                string printstr2 = "";
+                string notMatchCode = "";
 
                 string printStr = "printStr";
-                string printNoMstchStr = "printNoMatchStr";
+                string printNoMatchStr = "printNoMatchStr";
                 string decodeDataClassName = "";
                 string logicCodeSnippet = "";
                 string timeCondition = "";
@@ -1606,11 +1606,11 @@ namespace SelviRa.DDSComponents.ViewModels
                     var filterVariable = varManageService.GetAllVariableInfoModels().Where(x => x.Guid == dataModel.FilterMessageListVariableGuid).FirstOrDefault();
                     StructureInfoModel objectDefine = new StructureInfoModel();
 
-                    foreach (var item1 in varManageService.GetAllStructureInfoModels())
+                    foreach (var structure in varManageService.GetAllStructureInfoModels())
                     {
-                        if (item1.Guid == filterVariable.ObjectDefineGuid)
+                        if (structure.Guid == filterVariable.ObjectDefineGuid)
                         {
-                            objectDefine = item1;
+                            objectDefine = structure;
                         }
                     }
 
@@ -1618,17 +1618,17 @@ namespace SelviRa.DDSComponents.ViewModels
 
                     AllPrintDatas = GetFilterConditionDic(dataModel.DdsTopicMessage.MsgDataInfo.SignalInMsgs, objectDefine, "", varManageService.GetAllStructureInfoModels());
 
-                    string codtions = "";
+                    string conditions = "";
 
                     if (PrintDatas.Count == 0)
                     {
                         // With no conditions, every message of the topic passes into the decoded
                         // list.
-                        codtions = tabSig + tabSig + "if(True):";
+                        conditions = tabSig + tabSig + "if(True):";
                     }
                     else
                     {
-                        string codtionStr = "";
+                        string conditionStr = "";
                         string[] split = new string[] { "and", "or" };
 
                         foreach (var item in AllPrintDatas)
@@ -1636,14 +1636,14 @@ namespace SelviRa.DDSComponents.ViewModels
                             // This refers to the Python-side NotMatchFilterConditionData. The
                             // generated loop sets it to the last parsed message, whether or not
                             // that message matched.
-                            printstr2 += "if((NotMatchFilterConditionData" + item.Variable + item.Expression + ") is False):" + "\r\n";
+                            notMatchCode += "if((NotMatchFilterConditionData" + item.Variable + item.Expression + ") is False):" + "\r\n";
 
-                            printstr2 += tabSig + "printNoMatchStr = (\"主题：" + dataModel.TopicName + " 消息号：" + dataModel.DdsTopicMessage.BlockCode;
-                            printstr2 += " 数据名：" + item.Name + " 数据位：" + item.DataBits + "的" + "\"" + "+ \"==" + item.ExpectedValue + "条件不通过\")" + "\r\n";
+                            notMatchCode += tabSig + "printNoMatchStr = (\"主题：" + dataModel.TopicName + " 消息号：" + dataModel.DdsTopicMessage.BlockCode;
+                            notMatchCode += " 数据名：" + item.Name + " 数据位：" + item.DataBits + "的" + "\"" + "+ \"==" + item.ExpectedValue + "条件不通过\")" + "\r\n";
 
-                            printstr2 += tabSig + "print (printNoMatchStr.decode('utf-8').encode('gbk'))\r\n";
+                            notMatchCode += tabSig + "print (printNoMatchStr.decode('utf-8').encode('gbk'))\r\n";
 
-                            printstr2 += tabSig + varManageService.GetSendExecutorMessageFunctionCode(0, dataModel.Name, dataModel.Name, 0, dataModel.Guid, printNoMstchStr, "'Info'")
+                            notMatchCode += tabSig + varManageService.GetSendExecutorMessageFunctionCode(0, dataModel.Name, dataModel.Name, 0, dataModel.Guid, printNoMatchStr, "'Info'")
                                 + "\r\n";
                         }
 
@@ -1656,43 +1656,43 @@ namespace SelviRa.DDSComponents.ViewModels
                             {
                                 if (item.Expression.IndexOf("(") > -1)
                                 {
-                                    codtionStr += "(";
+                                    conditionStr += "(";
                                 }
 
-                                int addvoer = 0;
+                                int operatorOffset = 0;
                                 // At most the first three characters are compared, so a shorter
                                 // expression such as "<5" is read whole.
                                 if (split.Contains(item.Expression.Substring(0, Math.Min(3, item.Expression.Length)).Trim()))
                                 {
-                                    addvoer = 1;
+                                    operatorOffset = 1;
                                 }
 
-                                var tmpStr = item.Expression.Replace("(", "").Replace(")", "");
+                                var plainExpression = item.Expression.Replace("(", "").Replace(")", "");
                                 // The expression is split on "and" and "or" into operand pieces.
                                 // Each piece is then prefixed with the member path. Worked
                                 // example: "==1 or ==2" becomes "x==1 or x==2".
-                                var tmp1 = tmpStr.Split(split, StringSplitOptions.RemoveEmptyEntries);
+                                var operands = plainExpression.Split(split, StringSplitOptions.RemoveEmptyEntries);
                                 // Splitting the text on its own operand pieces leaves only the
-                                // connecting words, in order. sp[i] is therefore the operator that
-                                // follows piece i.
-                                var sp = tmpStr.Split(tmp1, StringSplitOptions.RemoveEmptyEntries);
-                                int count1 = 0;
-                                foreach (var item1 in tmp1)
+                                // connecting words, in order. operators[i] is therefore the
+                                // operator that follows piece i.
+                                var operators = plainExpression.Split(operands, StringSplitOptions.RemoveEmptyEntries);
+                                int operandIndex = 0;
+                                foreach (var operand in operands)
                                 {
-                                    if (tmp1.Length - 1 == count1)
+                                    if (operands.Length - 1 == operandIndex)
                                     {
-                                        codtionStr = codtionStr + item.Variable + item1;
+                                        conditionStr = conditionStr + item.Variable + operand;
                                     }
                                     else
                                     {
-                                        codtionStr = codtionStr + item.Variable + item1 + " " + sp[count1 + addvoer] + " ";
+                                        conditionStr = conditionStr + item.Variable + operand + " " + operators[operandIndex + operatorOffset] + " ";
                                     }
-                                    count1++;
+                                    operandIndex++;
                                 }
 
                                 if (item.Expression.IndexOf("(") > -1)
                                 {
-                                    codtionStr += ")";
+                                    conditionStr += ")";
                                 }
 
                             }
@@ -1700,62 +1700,62 @@ namespace SelviRa.DDSComponents.ViewModels
                             {
                                 if (item.Expression.IndexOf("(") > -1)
                                 {
-                                    codtionStr += "(";
+                                    conditionStr += "(";
                                 }
 
-                                int addvoer = 0;
-                                string sp1 = "";
+                                int operatorOffset = 0;
+                                string connector = "";
                                 if (split.Contains(item.Expression.Substring(0, Math.Min(3, item.Expression.Length)).Trim()))
                                 {
-                                    addvoer = 1;
+                                    operatorOffset = 1;
                                     if (item.Expression.Substring(0, 3) == "and")
                                     {
-                                        sp1 = " and ";
+                                        connector = " and ";
                                     }
                                     else
                                     {
-                                        sp1 += " or ";
+                                        connector += " or ";
                                     }
                                 }
                                 else
                                 {
                                     // Without a leading operator, consecutive signal conditions
                                     // are joined with "and".
-                                    sp1 += " and ";
+                                    connector += " and ";
                                 }
-                                var tmpStr = item.Expression.Replace("(", "").Replace(")", "");
-                                var tmp1 = tmpStr.Split(split, StringSplitOptions.RemoveEmptyEntries);
-                                var sp = tmpStr.Split(tmp1, StringSplitOptions.RemoveEmptyEntries);
-                                int count1 = 0;
-                                foreach (var item1 in tmp1)
+                                var plainExpression = item.Expression.Replace("(", "").Replace(")", "");
+                                var operands = plainExpression.Split(split, StringSplitOptions.RemoveEmptyEntries);
+                                var operators = plainExpression.Split(operands, StringSplitOptions.RemoveEmptyEntries);
+                                int operandIndex = 0;
+                                foreach (var operand in operands)
                                 {
 
 
-                                    if (tmp1.Length - 1 == count1)
+                                    if (operands.Length - 1 == operandIndex)
                                     {
-                                        codtionStr = codtionStr + item.Variable + item1;
+                                        conditionStr = conditionStr + item.Variable + operand;
                                     }
                                     else
                                     {
-                                        codtionStr = codtionStr + item.Variable + item1 + " " + sp[count1 + addvoer] + " ";
+                                        conditionStr = conditionStr + item.Variable + operand + " " + operators[operandIndex + operatorOffset] + " ";
                                     }
 
-                                    count1++;
+                                    operandIndex++;
                                 }
 
                                 if (item.Expression.IndexOf("(") > -1)
                                 {
-                                    codtionStr += ")";
+                                    conditionStr += ")";
                                 }
 
-                                codtionStr += sp1;
+                                conditionStr += connector;
 
                             }
 
                             // This is rebuilt on every iteration. Only the string produced after
                             // the last entry is kept, and by then it holds the whole accumulated
                             // chain.
-                            codtions = tabSig + tabSig + "if(" + codtionStr + "):";
+                            conditions = tabSig + tabSig + "if(" + conditionStr + "):";
                         }
 
 
@@ -1767,83 +1767,83 @@ namespace SelviRa.DDSComponents.ViewModels
 
                     if (dataModel.IsNeedDeCode && PrintDatas.Any())
                     {
-                        vars2 += "GetFilterConditionDicCode=[]" + "\r\n";
+                        reportCode += "GetFilterConditionDicCode=[]" + "\r\n";
                         foreach (var item in PrintDatas)
                         {
 
-                            vars2 += tabSig + "PrintData=WINDHOVER_Message.PrintData()" + "\r\n";
+                            reportCode += tabSig + "PrintData=WINDHOVER_Message.PrintData()" + "\r\n";
 
-                            vars2 += tabSig + "PrintData.Variable = " + "\"" + item.Variable + "\"" + "\r\n";
-                            vars2 += tabSig + "PrintData.Expression= " + "\"" + item.Expression + "\"" + "\r\n";
-                            vars2 += tabSig + "PrintData.Name= " + "\"" + item.Name + "\"" + "\r\n";
-                            vars2 += tabSig + "PrintData.DataBits= " + "\"" + item.DataBits + "\"" + "\r\n";
+                            reportCode += tabSig + "PrintData.Variable = " + "\"" + item.Variable + "\"" + "\r\n";
+                            reportCode += tabSig + "PrintData.Expression= " + "\"" + item.Expression + "\"" + "\r\n";
+                            reportCode += tabSig + "PrintData.Name= " + "\"" + item.Name + "\"" + "\r\n";
+                            reportCode += tabSig + "PrintData.DataBits= " + "\"" + item.DataBits + "\"" + "\r\n";
 
-                            vars2 += tabSig + "PrintData.ExpectedValue= " + "\"" + item.ExpectedValue + "\"" + "\r\n";
-                            vars2 += tabSig + "PrintData.Explain= " + "\"" + item.Explain + "\"" + "\r\n";
+                            reportCode += tabSig + "PrintData.ExpectedValue= " + "\"" + item.ExpectedValue + "\"" + "\r\n";
+                            reportCode += tabSig + "PrintData.Explain= " + "\"" + item.Explain + "\"" + "\r\n";
 
-                            vars2 += tabSig + "GetFilterConditionDicCode.append(PrintData)" + "\r\n";
+                            reportCode += tabSig + "GetFilterConditionDicCode.append(PrintData)" + "\r\n";
                         }
 
-                        vars2 += tabSig + "index = 0" + "\r\n";
-                        vars2 += tabSig + "Colums = 7"+"\r\n";
+                        reportCode += tabSig + "index = 0" + "\r\n";
+                        reportCode += tabSig + "Colums = 7"+"\r\n";
 
-                        vars2 += tabSig + "Table = WINDHOVER_Message.Table()"+"\r\n";
-                        vars2 += tabSig + "Table.Description = '提取指定主题消息'"+"\r\n";
-                        vars2 += tabSig + "TableHead = WINDHOVER_Message.Row()"+"\r\n";
+                        reportCode += tabSig + "Table = WINDHOVER_Message.Table()"+"\r\n";
+                        reportCode += tabSig + "Table.Description = '提取指定主题消息'"+"\r\n";
+                        reportCode += tabSig + "TableHead = WINDHOVER_Message.Row()"+"\r\n";
 
-                        vars2 += tabSig + "for Col in range(Colums): "+"\r\n";
-                        vars2 += tabSig + tabSig + "Table.ColWidths.append(50)"+"\r\n";
-                        vars2 += tabSig + tabSig + "Cell =  WINDHOVER_Message.Cell()"+"\r\n";
-                        vars2 += tabSig + tabSig + "TableHead.Cells.append(Cell)"+"\r\n";
+                        reportCode += tabSig + "for Col in range(Colums): "+"\r\n";
+                        reportCode += tabSig + tabSig + "Table.ColWidths.append(50)"+"\r\n";
+                        reportCode += tabSig + tabSig + "Cell =  WINDHOVER_Message.Cell()"+"\r\n";
+                        reportCode += tabSig + tabSig + "TableHead.Cells.append(Cell)"+"\r\n";
 
-                        vars2 += tabSig + "TableHead.Cells[0].Content= " + "\"" + "时间" + "\" "+"\r\n";
-                        vars2 += tabSig + "TableHead.Cells[1].Content= " + "\"" + "消息名称" + "\" "+"\r\n";
-                        vars2 += tabSig + "TableHead.Cells[2].Content= " + "\"" + "数据位" + "\" "+"\r\n";
-                        vars2 += tabSig + "TableHead.Cells[3].Content= " + "\"" + "数据名称" + "\" "+"\r\n";
+                        reportCode += tabSig + "TableHead.Cells[0].Content= " + "\"" + "时间" + "\" "+"\r\n";
+                        reportCode += tabSig + "TableHead.Cells[1].Content= " + "\"" + "消息名称" + "\" "+"\r\n";
+                        reportCode += tabSig + "TableHead.Cells[2].Content= " + "\"" + "数据位" + "\" "+"\r\n";
+                        reportCode += tabSig + "TableHead.Cells[3].Content= " + "\"" + "数据名称" + "\" "+"\r\n";
 
-                        vars2 += tabSig + "TableHead.Cells[4].Content= " + "\"" + "期望值" + "\" "+"\r\n";
-                        vars2 += tabSig + "TableHead.Cells[5].Content= " + "\"" + "实际解析值" + "\" "+"\r\n";
-                        vars2 += tabSig + "TableHead.Cells[6].Content= " + "\"" + "结果" + "\" "+"\r\n";
+                        reportCode += tabSig + "TableHead.Cells[4].Content= " + "\"" + "期望值" + "\" "+"\r\n";
+                        reportCode += tabSig + "TableHead.Cells[5].Content= " + "\"" + "实际解析值" + "\" "+"\r\n";
+                        reportCode += tabSig + "TableHead.Cells[6].Content= " + "\"" + "结果" + "\" "+"\r\n";
 
-                        vars2 += tabSig + "Table.MultiRow.append(TableHead)"+"\r\n";
+                        reportCode += tabSig + "Table.MultiRow.append(TableHead)"+"\r\n";
 
-                        vars2 += tabSig + "for printData in  GetFilterConditionDicCode:"+"\r\n";
-                        vars2 += tabSig + tabSig + "row = WINDHOVER_Message.Row()"+"\r\n";
+                        reportCode += tabSig + "for printData in  GetFilterConditionDicCode:"+"\r\n";
+                        reportCode += tabSig + tabSig + "row = WINDHOVER_Message.Row()"+"\r\n";
 
-                        vars2 += tabSig + tabSig + "for Col in range(Colums): "+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "Cell =  WINDHOVER_Message.Cell()"+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells.append(Cell)"+"\r\n";
+                        reportCode += tabSig + tabSig + "for Col in range(Colums): "+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "Cell =  WINDHOVER_Message.Cell()"+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells.append(Cell)"+"\r\n";
 
 
-                        vars2 += tabSig + tabSig + "if(index is 0):"+"\r\n";
+                        reportCode += tabSig + tabSig + "if(index is 0):"+"\r\n";
 
                         // The time shown in the first row always comes from the first extracted
                         // message. The generated code assumes that list is non-empty, which is
                         // guaranteed here by the len(...)>0 guard around it.
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[0].Content = WINDHOVER_Message.ParseIrigTime(" + FilterMessage + "[0].s_0002)"+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[1].Content = " + "\"" + dataModel.DdsTopicMessage.BlockCode + "\""+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[2].Content = printData.DataBits"+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[3].Content = printData.Name"+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[4].Content = printData.ExpectedValue"+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[5].Content = printData.ExpectedValue+','+printData.Explain"+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[6].Content = " + "\"" + "正确" + "\""+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[0].Content = WINDHOVER_Message.ParseIrigTime(" + FilterMessage + "[0].s_0002)"+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[1].Content = " + "\"" + dataModel.DdsTopicMessage.BlockCode + "\""+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[2].Content = printData.DataBits"+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[3].Content = printData.Name"+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[4].Content = printData.ExpectedValue"+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[5].Content = printData.ExpectedValue+','+printData.Explain"+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[6].Content = " + "\"" + "正确" + "\""+"\r\n";
 
-                        vars2 += tabSig + tabSig + "else:"+"\r\n";
+                        reportCode += tabSig + tabSig + "else:"+"\r\n";
 
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[0].Content = " + "\"" + "" + "\""+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[1].Content = " + "\"" + "" + "\""+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[2].Content = printData.DataBits"+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[3].Content = printData.Name"+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[4].Content = printData.ExpectedValue"+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[5].Content = printData.ExpectedValue+','+printData.Explain"+"\r\n";
-                        vars2 += tabSig + tabSig + tabSig + "row.Cells[6].Content = " + "\"" + "正确" + "\""+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[0].Content = " + "\"" + "" + "\""+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[1].Content = " + "\"" + "" + "\""+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[2].Content = printData.DataBits"+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[3].Content = printData.Name"+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[4].Content = printData.ExpectedValue"+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[5].Content = printData.ExpectedValue+','+printData.Explain"+"\r\n";
+                        reportCode += tabSig + tabSig + tabSig + "row.Cells[6].Content = " + "\"" + "正确" + "\""+"\r\n";
 
-                        vars2 += tabSig + tabSig + "index = index + 1"+"\r\n";
+                        reportCode += tabSig + tabSig + "index = index + 1"+"\r\n";
 
-                        vars2 += tabSig + tabSig + "Table.MultiRow.append(row)"+"\r\n";
+                        reportCode += tabSig + tabSig + "Table.MultiRow.append(row)"+"\r\n";
 
-                        vars2 += tabSig + "JsonData = json.dumps(Table, ensure_ascii=False, cls=WINDHOVER_Message.DataEncoder)"+"\r\n";
-                        vars2 += tabSig + "printInfo('0',Name,Type,'2',Guid,JsonData,'Info')"+"\r\n";
+                        reportCode += tabSig + "JsonData = json.dumps(Table, ensure_ascii=False, cls=WINDHOVER_Message.DataEncoder)"+"\r\n";
+                        reportCode += tabSig + "printInfo('0',Name,Type,'2',Guid,JsonData,'Info')"+"\r\n";
 
 
 
@@ -1856,8 +1856,8 @@ namespace SelviRa.DDSComponents.ViewModels
                     // template length and unpacked. Finally the result is copied into parseData
                     // member by member.
                     isOKPartCode = "\r\n" + tabSig + tabSig + "parseData = copy.deepcopy(" + decodeDataClassName + "())\r\n" +"\r\n"
-                     + tabSig + tabSig + "parseData." + filterCodition + " = " + "item." + filterCodition + "\r\n" + tabSig + tabSig + "parseData." + timeStamp + " = " + "item." + timeStamp +
-                     "\r\n" + tabSig + tabSig + "parseData." + time1 + " = " + "item." + time1 + "\r\n" + tabSig + tabSig + "parseData." + dataName + " = " + "item." + dataName + "\r\n" +
+                     + tabSig + tabSig + "parseData." + topicName + " = " + "item." + topicName + "\r\n" + tabSig + tabSig + "parseData." + timeStamp + " = " + "item." + timeStamp +
+                     "\r\n" + tabSig + tabSig + "parseData." + time + " = " + "item." + time + "\r\n" + tabSig + tabSig + "parseData." + dataName + " = " + "item." + dataName + "\r\n" +
                      tabSig + tabSig + TmpVarName + "= copy.deepcopy("+varManageService.GetIcdVarName(dataModel.DdsTopicMessage.MsgDataInfo.Guid)+")" +"\r\n" +
                      tabSig + tabSig + "Tmplen = len(" + TmpVarName + ") - len(item." + dataName + ")"+"\r\n" +
                      tabSig + tabSig+"if(Tmplen > 0):"+"\r\n" +
@@ -1865,7 +1865,7 @@ namespace SelviRa.DDSComponents.ViewModels
                      tabSig + tabSig + tabSig + tabSig + "item." + dataName + "=item." + dataName + "+b'\\x00'"+"\r\n" +
                      tabSig + tabSig + TmpVarName + ".unpack(item." + dataName + "[0:len(" + TmpVarName + ")])" +"\r\n"+
                      GenVariableCopyCode_icd(TmpVarName, "parseData", dataModel.DdsTopicMessage.MsgDataInfo.SignalInMsgs, objectDefine, tabSig + tabSig, varManageService.GetAllStructureInfoModels()) +
-                     "\r\n" + codtions+"\r\n"+
+                     "\r\n" + conditions+"\r\n"+
                      tabSig + tabSig+tabSig + FilterMessage + ".append(parseData)"+"\r\n" +
                      tabSig + tabSig+tabSig + "NotMatchFilterConditionData = copy.deepcopy(parseData)" + "\r\n" +
                      tabSig + tabSig+ "else:" + "\r\n"+
@@ -1882,7 +1882,7 @@ namespace SelviRa.DDSComponents.ViewModels
                     "isTopicMatch = False" + "\r\n" +
                     "NotMatchFilterConditionData = copy.deepcopy(" + decodeDataClassName + "())" + "\r\n" +
                     "for item in " + SrcMessageList + ":" + "\r\n" +
-                    tabSig + "if(item." + filterCodition + " == " + "\"" + dataModel.TopicName + "\" " + timeCondition + "):" + "\r\n" +
+                    tabSig + "if(item." + topicName + " == " + "\"" + dataModel.TopicName + "\" " + timeCondition + "):" + "\r\n" +
                     tabSig + tabSig + "isTopicMatch = True" + "\r\n" +
                     isOKPartCode + "\r\n" +
                     "if(isTopicMatch is False):" + "\r\n" +
@@ -1891,18 +1891,18 @@ namespace SelviRa.DDSComponents.ViewModels
                     tabSig + "print (printStr.decode('utf-8').encode('gbk'))" + "\r\n" +
                     tabSig + varManageService.GetSendExecutorMessageFunctionCode(0, dataModel.Name, dataModel.Name, 0, dataModel.Guid, printStr, "'Info'") + "\r\n" +
 
-                    printstr2 + "\r\n";
+                    notMatchCode + "\r\n";
 
                 // The report table is only emitted when decoding is on and at least one condition
-                // exists, which matches the condition used when building vars2.
+                // exists, which matches the condition used when building reportCode.
                 if (dataModel.IsNeedDeCode && PrintDatas.Any())
                 {
-                    string introductin = "'组件类型:" + dataModel.Name + "\\n"+ "备注:提取" + dataModel.TopicName + "主题消息" + "\\n'";
+                    string introduction = "'组件类型:" + dataModel.Name + "\\n"+ "备注:提取" + dataModel.TopicName + "主题消息" + "\\n'";
                   
 
          
                     logicCodeSnippet += "\r\n" + "if(len(" + FilterMessage + ")>0):" + "\r\n" + tabSig
-                        + varManageService.GetSendExecutorMessageFunctionCode(0, dataModel.Name, dataModel.Name, 0, dataModel.Guid, introductin, "'Info'") + "\r\n" + tabSig + vars2;
+                        + varManageService.GetSendExecutorMessageFunctionCode(0, dataModel.Name, dataModel.Name, 0, dataModel.Guid, introduction, "'Info'") + "\r\n" + tabSig + reportCode;
 
                 }
 
