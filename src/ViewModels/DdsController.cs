@@ -408,13 +408,13 @@ namespace SelviRa.DDSComponents.ViewModels
                 // The message name is forced to equal the topic name, because generated variables
                 // use msg.Name while the controller arguments use TopicName.
                 LoadDdsTopicMessages[i].MsgDataInfo.Name = LoadDdsTopicMessages[i].TopicName;
-                MsgDdsViewModel dd = new MsgDdsViewModel(new MsgDds
+                MsgDdsViewModel msgViewModel = new MsgDdsViewModel(new MsgDds
                 {
                     TopicName = LoadDdsTopicMessages[i].TopicName,
                     BlockCode = LoadDdsTopicMessages[i].BlockCode,
                     msg = LoadDdsTopicMessages[i].MsgDataInfo
                 });
-                this.SendMsgViewModel.Add(dd);
+                this.SendMsgViewModel.Add(msgViewModel);
             }
             this.sendMsgs.Clear();
             foreach (var item in this.SendMsgViewModel)
@@ -433,11 +433,11 @@ namespace SelviRa.DDSComponents.ViewModels
             List<DdsTopicMessage> ddsTopicMessages = new List<DdsTopicMessage>();
             foreach (MsgDds item in this.sendMsgs)
             {
-                DdsTopicMessage dt = new DdsTopicMessage();
-                dt.TopicName = item.TopicName;
-                dt.MsgDataInfo = item.msg;
-                dt.BlockCode = item.BlockCode;
-                ddsTopicMessages.Add(dt);
+                DdsTopicMessage topicMessage = new DdsTopicMessage();
+                topicMessage.TopicName = item.TopicName;
+                topicMessage.MsgDataInfo = item.msg;
+                topicMessage.BlockCode = item.BlockCode;
+                ddsTopicMessages.Add(topicMessage);
             }
             LoadDdsTopicMessages = loadFileTool.RefreshFcIcd(ddsTopicMessages);
             LoadDdsMsg();
@@ -452,7 +452,7 @@ namespace SelviRa.DDSComponents.ViewModels
         {
             // Called first because GetStructures, with isBuiltIncomponent left true, rebuilds
             // GenMsgDir and GenRecvMsgDir from the logic design before they are read below.
-            List<StructureInfoModel> smalls = this.GetStructures(false);
+            List<StructureInfoModel> structures = this.GetStructures(false);
             List<VariableInfoModel> result = base.GetVariables(IsSelfBuilt, isBuiltIncomponent);
             if (isBuiltIncomponent && sendMsgs != null)
             {
@@ -466,11 +466,11 @@ namespace SelviRa.DDSComponents.ViewModels
                         {
                             if (GenMsgDir.ContainsKey(sendMsgs[i].msg.Guid))
                             {
-                                ObservableCollection<StructureInfoModel> childs = new ObservableCollection<StructureInfoModel>();
+                                ObservableCollection<StructureInfoModel> children = new ObservableCollection<StructureInfoModel>();
                                 // The object variable's children are the structures whose Guid
                                 // equals the message Guid. An empty collection results if none
                                 // match.
-                                childs.AddRange(smalls.Where(x => x.Guid == sendMsgs[i].msg.Guid));
+                                children.AddRange(structures.Where(x => x.Guid == sendMsgs[i].msg.Guid));
                                 result.Add(new VariableInfoModel()
                                 {
                                     Guid = sendMsgs[i].msg.Guid,
@@ -478,7 +478,7 @@ namespace SelviRa.DDSComponents.ViewModels
                                     VariableValue = "",
                                     VariableType = VariableType.Object,
                                     ObjectDefineGuid = sendMsgs[i].msg.Guid,
-                                    ObjectValues = childs,
+                                    ObjectValues = children,
                                     Region = this.Region,
                                     VariableSource = VariableSourceEnum.Internal_variable,
                                     FatherId = this.FatherId
@@ -583,11 +583,11 @@ namespace SelviRa.DDSComponents.ViewModels
         {
             try
             {
-                string[] filePaths = File.ReadAllLines("DdsConvertEasylabConfig.txt");
-                string convertIpStr = filePaths[2].ToString();
-                string[] Ipsplits = convertIpStr.Split('=');
-                this.ConvertEasylabIp = Ipsplits[1].Replace(" ", "");
-                string typeStr= filePaths[3].ToString();
+                string[] lines = File.ReadAllLines("DdsConvertEasylabConfig.txt");
+                string convertIpStr = lines[2].ToString();
+                string[] ipSplits = convertIpStr.Split('=');
+                this.ConvertEasylabIp = ipSplits[1].Replace(" ", "");
+                string typeStr= lines[3].ToString();
                 string[] typeStrSplits = typeStr.Split('=');
                 string typeCode = typeStrSplits[1].Trim(' ');
                 this.ConvertCurrentType = int.Parse(typeCode);
@@ -647,9 +647,9 @@ namespace SelviRa.DDSComponents.ViewModels
             List<ICodeResourceService> resource = new List<ICodeResourceService>();
             
             LibResourceModel libResourceModel = new LibResourceModel(LibTypeEnum.Python, "DDSController", ImportTypeEnum.Behind, this.AssemblyName,"WINDHOVER_DdsController");
-            LibResourceModel Controlmodel = new LibResourceModel(LibTypeEnum.Python, "EasylabControlCommand", ImportTypeEnum.Behind, this.AssemblyName, "WINDHOVER_EasylabController");
-            ResourceService ss = new ResourceService();
-            string str = "";
+            LibResourceModel controlLibResourceModel = new LibResourceModel(LibTypeEnum.Python, "EasylabControlCommand", ImportTypeEnum.Behind, this.AssemblyName, "WINDHOVER_EasylabController");
+            ResourceService resourceService = new ResourceService();
+            string defineCode = "";
             foreach (MsgDds item in model.sendMsgs)
             {
                 if (item.msg.SignalInMsgs.Count > 0)
@@ -658,8 +658,8 @@ namespace SelviRa.DDSComponents.ViewModels
                     {
                         // Each selected send topic with signals adds its structure definition to
                         // the import snippet and an instance variable of the generated class.
-                        str = str + CodeGeneratorCoreHelper.GenMsgDataInfoDefineCode(item.msg) + "\r\n";
-                        ss.InternalVariables.Add(new VariableInfoModel()
+                        defineCode = defineCode + CodeGeneratorCoreHelper.GenMsgDataInfoDefineCode(item.msg) + "\r\n";
+                        resourceService.InternalVariables.Add(new VariableInfoModel()
                         {
                             Guid = CodeGeneratorCoreHelper.GenIcdGuid(item.msg.Guid),
                             VariableType = VariableType.Object,
@@ -668,17 +668,17 @@ namespace SelviRa.DDSComponents.ViewModels
                     }
                 }
             }
-            ss.ImportCodeSnippet = str;
-            ss.LibResourceModels.Add(libResourceModel);
-            ss.LibResourceModels.Add(Controlmodel);
-            ss.DependentLibs.Add(new PythonLibResource(libResourceModel));
-            ss.DependentLibs.Add(new PythonLibResource(Controlmodel));
+            resourceService.ImportCodeSnippet = defineCode;
+            resourceService.LibResourceModels.Add(libResourceModel);
+            resourceService.LibResourceModels.Add(controlLibResourceModel);
+            resourceService.DependentLibs.Add(new PythonLibResource(libResourceModel));
+            resourceService.DependentLibs.Add(new PythonLibResource(controlLibResourceModel));
             // A missing or unreadable config file yields 0, so the controller variable is still
             // emitted.
-            int convertCurrentType = ss.ReadConvertConfig();
+            int convertCurrentType = resourceService.ReadConvertConfig();
             if (convertCurrentType == 0 || convertCurrentType == 1)
             {
-                ss.InternalVariables.Add(new VariableInfoModel()
+                resourceService.InternalVariables.Add(new VariableInfoModel()
                 {
                     Guid = model.Guid,
                     VariableType = VariableType.Object,
@@ -686,7 +686,7 @@ namespace SelviRa.DDSComponents.ViewModels
                     VariableValue = "WINDHOVER_DdsController.DDSController(" + model.recvParameter + "," + model.sendParameter + ")"
                 });
             }
-            resource.Add(ss);
+            resource.Add(resourceService);
             return resource;
         }
         public class ResourceService : IPyCodeResourceService
@@ -705,8 +705,8 @@ namespace SelviRa.DDSComponents.ViewModels
                 int currentType = 0;
                 try
                 {
-                    string[] filePaths = File.ReadAllLines("DdsConvertEasylabConfig.txt");
-                    string typeStr = filePaths[3].ToString();
+                    string[] lines = File.ReadAllLines("DdsConvertEasylabConfig.txt");
+                    string typeStr = lines[3].ToString();
                     string[] typeStrSplits = typeStr.Split('=');
                     string typeCode = typeStrSplits[1].Trim(' ');
                     currentType = int.Parse(typeCode);

@@ -99,13 +99,13 @@ namespace SelviRa.DDSComponents.ViewModels
         }
         public override List<string> GetVariableChangeList(List<string> Keys = null)
         {
-            var temp = base.GetVariableChangeList(Keys);
+            var changeList = base.GetVariableChangeList(Keys);
             // The selected list variable is added as changed only when it has a non-empty guid.
             if (!string.IsNullOrEmpty(SelectedVariableItem?.Guid))
             {
-                temp.Add(SelectedVariableItem?.Guid);
+                changeList.Add(SelectedVariableItem?.Guid);
             }
-            return temp;
+            return changeList;
         }
 
         public override List<VariableInfoModel> GetVariables(bool IsSelfBuilt = true, bool isBuiltIncomponent = true)
@@ -291,39 +291,39 @@ namespace SelviRa.DDSComponents.ViewModels
             {
                 string tab = Core.Helpers.CodeSnippetSpaceStringHelper.tabSig;
                 string expression ="";
-                string SourceMessageListVariableGuid=varManageService.GetVarName(dataModel.SourceMessageListVariableGuid);
-                string ResultGuid = varManageService.GetVarName(dataModel.ResultGuid);
+                string sourceListVarName=varManageService.GetVarName(dataModel.SourceMessageListVariableGuid);
+                string resultVarName = varManageService.GetVarName(dataModel.ResultGuid);
                 var convertCurrentType = ReadConvertConfig();
                 // Types 0 and 1 fetch from the controller variable bound to fatherGuid; any other
                 // value uses the global controller's RealTime analysis result and its config.
                 if (convertCurrentType == 0 || convertCurrentType == 1)
                 {
-                    string vartest = varManageService.GetVarName(dataModel.fatherGuid);
+                    string controllerVarName = varManageService.GetVarName(dataModel.fatherGuid);
                     // The generated Python clears the list, fetches all data, and sets the result
                     // True. For each configured topic key, it scans the list for an item whose
                     // s_0001 equals the key; if none is found, it sets the result False and prints
                     // the key and value. The message is re-encoded from UTF-8 to GBK, which
                     // follows Python 2 string syntax. The flag named isTopicDataNull is True when
                     // data was found.
-                    expression = SourceMessageListVariableGuid + "=[]\r\n" + SourceMessageListVariableGuid + "=" + vartest+ ".RetchAllTopicsData()\r\n"+ ResultGuid + "=True\r\nfor key,value in  "+ vartest + ".TopicsBlockCodeDic.items():\r\n" + tab + "isTopicDataNull = False\r\n" + 
-                        tab + "for dataitem in "+ SourceMessageListVariableGuid + ":\r\n" + 
+                    expression = sourceListVarName + "=[]\r\n" + sourceListVarName + "=" + controllerVarName+ ".RetchAllTopicsData()\r\n"+ resultVarName + "=True\r\nfor key,value in  "+ controllerVarName + ".TopicsBlockCodeDic.items():\r\n" + tab + "isTopicDataNull = False\r\n" + 
+                        tab + "for dataitem in "+ sourceListVarName + ":\r\n" + 
                         tab+tab + "if(dataitem.s_0001 == key):\r\n"+
                         tab+tab+tab+"isTopicDataNull = True\r\n" +
                         tab+tab+tab + "break\r\n" +
                         tab + "if(isTopicDataNull is False):\r\n" +
-                        tab + tab+ ResultGuid + "=False\r\n" +
+                        tab + tab+ resultVarName + "=False\r\n" +
                         tab+tab+"print (\"主题 \"+key +\" \"+ value+ \"的数据长度为0\").decode('utf-8').encode('gbk')\r\n                    ";
                 }
                 else
                 {
-                    expression = SourceMessageListVariableGuid + "=[]\r\n"+ SourceMessageListVariableGuid + "=WINDHOVER_EasylabController.GetAnalysisRst('RealTime')\r\n" + ResultGuid + "=True\r\nfor key,value in  WINDHOVER_EasylabController.config.items():\r\n" +
+                    expression = sourceListVarName + "=[]\r\n"+ sourceListVarName + "=WINDHOVER_EasylabController.GetAnalysisRst('RealTime')\r\n" + resultVarName + "=True\r\nfor key,value in  WINDHOVER_EasylabController.config.items():\r\n" +
                         tab + "isTopicDataNull = False\r\n" +
-                        tab + "for dataitem in " + SourceMessageListVariableGuid + ":\r\n" +
+                        tab + "for dataitem in " + sourceListVarName + ":\r\n" +
                         tab+tab + "if(dataitem.s_0001 == key):\r\n" +
                          tab + tab + tab + "isTopicDataNull = True\r\n" +
                          tab + tab + tab + "break\r\n" +
                         tab + "if(isTopicDataNull is False):\r\n" +
-                        tab + tab + ResultGuid + "=False\r\n" +
+                        tab + tab + resultVarName + "=False\r\n" +
                          tab + tab + "print (\"主题\"+key +\" \"+ value + \"的数据长度为0\").decode('utf-8').encode('gbk')";
                 }
 

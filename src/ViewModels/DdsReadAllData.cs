@@ -184,13 +184,13 @@ namespace SelviRa.DDSComponents.ViewModels
                 }
                 else
                 {
-                    string name_0 = name;
+                    string oldName = name;
                     // Appends _1, _2 and so on until the name is unused. If "A" and "A_1" are both
                     // taken, the result is "A_2".
                     while (varNames.Contains(name))
                     {
                         vNumber++;
-                        name = string.Format("{0}_{1}", name_0, vNumber);
+                        name = string.Format("{0}_{1}", oldName, vNumber);
 
                     }
                 }
@@ -294,10 +294,10 @@ namespace SelviRa.DDSComponents.ViewModels
         /// </summary>
         public override List<ICodeResourceService> GetCodeResourceServices(ElementModel DataModel)
         {
-            var ResourceServices = new List<ICodeResourceService>();
-            var request = new ResourceService(DataModel);
-            ResourceServices.Add(request);
-            return ResourceServices;
+            var services = new List<ICodeResourceService>();
+            var service = new ResourceService(DataModel);
+            services.Add(service);
+            return services;
         }
 
         /// <summary>
@@ -375,7 +375,7 @@ namespace SelviRa.DDSComponents.ViewModels
             /// </summary>
             public string GetLogicCodeSnippet(ICodeManagementService varManageService)
             {
-                string sip = CodeSnippetSpaceStringHelper.tabSig;
+                string tab = CodeSnippetSpaceStringHelper.tabSig;
                 string LogicCode = "";
 
                 string sourceListVarName = varManageService.GetVarName(dataModel.SourceMessageListVariableGuid); //源数组
@@ -388,32 +388,32 @@ namespace SelviRa.DDSComponents.ViewModels
                 int convertCurType = ReadConvertConfig();
                 if(convertCurType==0 || convertCurType==1)
                 {
-                    string dataVarname = varManageService.GetVarName(dataModel.fatherGuid);
+                    string controllerVarName = varManageService.GetVarName(dataModel.fatherGuid);
                     // The Python emitted below clears the result array, fills it from the
                     // controller's ReadAllTopicsData(), then sets the bool result to True. For
                     // each configured topic it scans the records for one whose s_0001 equals the
                     // topic key, and on the first miss it sets the result to False and prints the
                     // topic. Despite its name, isTopicDataNull becomes True when data was found.
-                    LogicCode = sourceListVarName + "=[]\r\n" + sourceListVarName + "=" + dataVarname + ".ReadAllTopicsData()\r\n" + resultVarname + "=True\r\n" +
-                    "for key,value in  " + dataVarname + ".TopicsBlockCodeDic.items():\r\n" + sip +
-                    "isTopicDataNull = False\r\n" + sip +
-                    "for dataitem in " + sourceListVarName + ":\r\n" + sip + sip +
-                    "if(dataitem.s_0001 == key):\r\n" + sip + sip + sip +
-                    "isTopicDataNull = True\r\n" + sip + sip + sip +
-                    "break\r\n" + sip +
-                    "if(isTopicDataNull is False):\r\n" + sip + sip + resultVarname + "=False\r\n" + sip + sip +
+                    LogicCode = sourceListVarName + "=[]\r\n" + sourceListVarName + "=" + controllerVarName + ".ReadAllTopicsData()\r\n" + resultVarname + "=True\r\n" +
+                    "for key,value in  " + controllerVarName + ".TopicsBlockCodeDic.items():\r\n" + tab +
+                    "isTopicDataNull = False\r\n" + tab +
+                    "for dataitem in " + sourceListVarName + ":\r\n" + tab + tab +
+                    "if(dataitem.s_0001 == key):\r\n" + tab + tab + tab +
+                    "isTopicDataNull = True\r\n" + tab + tab + tab +
+                    "break\r\n" + tab +
+                    "if(isTopicDataNull is False):\r\n" + tab + tab + resultVarname + "=False\r\n" + tab + tab +
                     "print (\"主题 \"+key +\" \"+ value+ \"的数据长度为0\").decode('utf-8').encode('gbk')";
                 }
                 else
                 {
                     LogicCode = sourceListVarName + "=[]\r\n" + sourceListVarName + "=" + "WINDHOVER_GarnonexController.GetAnalysisRst('Interval')\r\n" + resultVarname + "=True\r\n" +
-                    "for key,value in  WINDHOVER_GarnonexController.config.items():\r\n" + sip +
-                    "isTopicDataNull = False\r\n" + sip +
-                    "for dataitem in " + sourceListVarName + ":\r\n" + sip + sip +
-                    "if(dataitem.s_0001 == key):\r\n" + sip + sip + sip +
-                    "isTopicDataNull = True\r\n" + sip + sip + sip +
-                    "break\r\n" + sip +
-                    "if(isTopicDataNull is False):\r\n" + sip + sip + resultVarname + "=False\r\n" + sip + sip +
+                    "for key,value in  WINDHOVER_GarnonexController.config.items():\r\n" + tab +
+                    "isTopicDataNull = False\r\n" + tab +
+                    "for dataitem in " + sourceListVarName + ":\r\n" + tab + tab +
+                    "if(dataitem.s_0001 == key):\r\n" + tab + tab + tab +
+                    "isTopicDataNull = True\r\n" + tab + tab + tab +
+                    "break\r\n" + tab +
+                    "if(isTopicDataNull is False):\r\n" + tab + tab + resultVarname + "=False\r\n" + tab + tab +
                     "print (\"主题\"+key +\" \"+ value + \"的数据长度为0\").decode('utf-8').encode('gbk')";
                 }
                 return LogicCode;

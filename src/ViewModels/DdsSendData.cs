@@ -278,14 +278,14 @@ namespace SelviRa.DDSComponents.ViewModels
     /// <returns></returns>
     public override List<string> GetVariableChangeList(List<string> Keys = null)
     {
-      var materials = base.GetVariableChangeList(Keys);
+      var changeList = base.GetVariableChangeList(Keys);
       if(!string.IsNullOrEmpty(msgDataBindingEditInfo.selectMsgGuid))
       {
         // Adds the selected message guid so that this component is counted as depending on that
         // message.
-        materials.Add(msgDataBindingEditInfo.selectMsgGuid);
+        changeList.Add(msgDataBindingEditInfo.selectMsgGuid);
       }
-      return materials;
+      return changeList;
     }
 
 

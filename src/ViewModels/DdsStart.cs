@@ -202,10 +202,10 @@ namespace SelviRa.DDSComponents.ViewModels
 
 
             //显示的排序
-            var sorteList = DisplayFilterConiditions.OrderBy(x => x.TopicName);
+            var sortedList = DisplayFilterConiditions.OrderBy(x => x.TopicName);
             // A new sorted collection replaces the old one instead of sorting in place, and the
             // setter raises change notification so the bound view picks up the new order.
-            DisplayFilterConiditions = new ObservableCollection<FilterConiditionDisplayViewModel>(sorteList);
+            DisplayFilterConiditions = new ObservableCollection<FilterConiditionDisplayViewModel>(sortedList);
 
 
 
@@ -499,9 +499,9 @@ namespace SelviRa.DDSComponents.ViewModels
                         // selected or exported.
                         if (topicPair.Key != "topic") //不导出topic
                         {
-                            FilterConiditionDisplayViewModel tempCond = new FilterConiditionDisplayViewModel { Key = topicPair.Key, TopicName = topicPair.Key };
-                            tempCond.Parent = this;
-                            _displayFilterConiditions.Add(tempCond);
+                            FilterConiditionDisplayViewModel topicCondition = new FilterConiditionDisplayViewModel { Key = topicPair.Key, TopicName = topicPair.Key };
+                            topicCondition.Parent = this;
+                            _displayFilterConiditions.Add(topicCondition);
                         }
 
                     }
@@ -522,12 +522,12 @@ namespace SelviRa.DDSComponents.ViewModels
                     }
 
                     //排序
-                    var sorteCond = _displayFilterConiditions.OrderBy(x => x.TopicName);
+                    var sortedConditions = _displayFilterConiditions.OrderBy(x => x.TopicName);
                     // Sorting makes a new collection and writes the backing field directly, so no
                     // change notification is raised here; the later call to
                     // DisplayFilterConiditionsChange assigns through the property and notifies the
                     // view.
-                    _displayFilterConiditions = new ObservableCollection<FilterConiditionDisplayViewModel>(sorteCond);
+                    _displayFilterConiditions = new ObservableCollection<FilterConiditionDisplayViewModel>(sortedConditions);
 
 
 
@@ -577,9 +577,9 @@ namespace SelviRa.DDSComponents.ViewModels
                         // Takes ticked topics from the full list, so topics hidden by the current
                         // filter still count as selected when the dialog is confirmed.
                         // Without a loaded topic list nothing is ticked.
-                        List<FilterConiditionDisplayViewModel> ids = AllFilterConiditionsList?.FindAll(x => x.IsCheck == true) ?? new List<FilterConiditionDisplayViewModel>();  //筛选已选择的主题
+                        List<FilterConiditionDisplayViewModel> checkedConditions = AllFilterConiditionsList?.FindAll(x => x.IsCheck == true) ?? new List<FilterConiditionDisplayViewModel>();  //筛选已选择的主题
 
-                        SeleteTopicNameList = ids.Select(x => x.TopicName).ToList();
+                        SeleteTopicNameList = checkedConditions.Select(x => x.TopicName).ToList();
 
 
                         foreach (var item in SeleteTopicNameList)
@@ -709,14 +709,14 @@ namespace SelviRa.DDSComponents.ViewModels
 
                 if (fatherController != null)
                 {
-                    List<MsgDds> sendMsgscontroll = (List<MsgDds>)fatherController.GetAttribute("sendMsgs");
+                    List<MsgDds> controllerMsgs = (List<MsgDds>)fatherController.GetAttribute("sendMsgs");
 
-                    if (sendMsgscontroll != null)
+                    if (controllerMsgs != null)
                     {
 
                         foreach (var item in SeleteTopicNameList)
                         {
-                            foreach (var msg in sendMsgscontroll)
+                            foreach (var msg in controllerMsgs)
                             {
 
                                 if (item == msg.TopicName)
@@ -743,15 +743,15 @@ namespace SelviRa.DDSComponents.ViewModels
 
 
 
-            DdsStartModel dataModel1 = new DdsStartModel();
-            base.ExportProperties(dataModel1);
+            DdsStartModel startModel = new DdsStartModel();
+            base.ExportProperties(startModel);
 
-            dataModel1.SeleteTopicNameList = this.SeleteTopicNameList;
-            dataModel1.TopicsBlockCodeDic = this.TopicsBlockCodeDic;
+            startModel.SeleteTopicNameList = this.SeleteTopicNameList;
+            startModel.TopicsBlockCodeDic = this.TopicsBlockCodeDic;
             // Null when there is no design or the linked controller is no longer in it.
-            dataModel1.fatherGuid = LogicDesign?.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).FirstOrDefault()?.Guid;
+            startModel.fatherGuid = LogicDesign?.TotalInvItems.Where(x => x.Guid == RelevanceControllerGuid).FirstOrDefault()?.Guid;
 
-            return dataModel1;
+            return startModel;
         }
 
 
@@ -760,11 +760,11 @@ namespace SelviRa.DDSComponents.ViewModels
 
         public override List<ICodeResourceService> GetCodeResourceServices(ElementModel DataModel)
         {
-            var actionService =
+            var services =
               new List<ICodeResourceService>();
-            var temp = new ResourceService(DataModel);
-            actionService.Add(temp);
-            return actionService;
+            var service = new ResourceService(DataModel);
+            services.Add(service);
+            return services;
         }
 
 
@@ -809,19 +809,19 @@ namespace SelviRa.DDSComponents.ViewModels
             public int ReadConvertConfig()
             {
 
-                int Type = 0;
+                int convertCurrentType = 0;
                 try
                 {
                     // Takes the value after '=' on the fourth line of the config file; any read or
                     // parse failure gives 0.
-                    Type = int.Parse(System.IO.File.ReadAllLines("DdsConvertEasylabConfig.txt")[3].ToString().Split('=')[1].Trim(' '));
+                    convertCurrentType = int.Parse(System.IO.File.ReadAllLines("DdsConvertEasylabConfig.txt")[3].ToString().Split('=')[1].Trim(' '));
 
                 }
                 catch (Exception)
                 {
                 }
 
-                return Type;
+                return convertCurrentType;
             }
 
 
