@@ -29,7 +29,7 @@ using SelviRa.Core.ExtensionMethod;
 using Newtonsoft.Json;
 using SelviRa.CodeGenerator.Core.Interfaces;
 using SelviRa.CodeGenerator.Core;
-// add end
+
 namespace SelviRa.DDSComponents.ViewModels
 {
     /// <summary>
@@ -54,7 +54,6 @@ namespace SelviRa.DDSComponents.ViewModels
             templateDic = new ResourceDictionary { Source = new Uri(TemplateUri) };
         }
         #endregion
-        // save begin
 
         #region 属性定义
         private LoadDdsTopicHelper loadFileTool = new LoadDdsTopicHelper();
@@ -584,10 +583,10 @@ namespace SelviRa.DDSComponents.ViewModels
             try
             {
                 string[] lines = File.ReadAllLines("DdsConvertEasylabConfig.txt");
-                string convertIpStr = lines[2].ToString();
+                string convertIpStr = lines[2];
                 string[] ipSplits = convertIpStr.Split('=');
                 this.ConvertEasylabIp = ipSplits[1].Replace(" ", "");
-                string typeStr= lines[3].ToString();
+                string typeStr= lines[3];
                 string[] typeStrSplits = typeStr.Split('=');
                 string typeCode = typeStrSplits[1].Trim(' ');
                 this.ConvertCurrentType = int.Parse(typeCode);
@@ -706,7 +705,7 @@ namespace SelviRa.DDSComponents.ViewModels
                 try
                 {
                     string[] lines = File.ReadAllLines("DdsConvertEasylabConfig.txt");
-                    string typeStr = lines[3].ToString();
+                    string typeStr = lines[3];
                     string[] typeStrSplits = typeStr.Split('=');
                     string typeCode = typeStrSplits[1].Trim(' ');
                     currentType = int.Parse(typeCode);
@@ -728,6 +727,5 @@ namespace SelviRa.DDSComponents.ViewModels
                 return new List<IHandleExecuteComponent>();
             }
         }
-		// save end
     }
 }

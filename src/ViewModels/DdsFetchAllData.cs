@@ -268,9 +268,9 @@ namespace SelviRa.DDSComponents.ViewModels
                 int convertCurrentType = 0;
                 try
                 {
-                    convertCurrentType = Int32.Parse(System.IO.File.ReadAllLines("DdsConvertEasylabConfig.txt")[3].ToString().Split('=')[1].Trim(' '));
+                    convertCurrentType = Int32.Parse(System.IO.File.ReadAllLines("DdsConvertEasylabConfig.txt")[3].Split('=')[1].Trim(' '));
                 }
-                catch(Exception e)
+                catch (Exception)
                 {
                 }
                 return convertCurrentType;

@@ -104,8 +104,7 @@ namespace SelviRa.DDSComponents.ViewModels
             varNames.Clear();
             // The snapshot is taken once in the constructor. Names added later are not seen by
             // GetVarNewName unless this method is called again.
-            var vals=EditorStudioViewModel.Instance.GetVariables(true,true);
-            foreach (var item in vals)
+            foreach (var item in EditorStudioViewModel.Instance.GetVariables(true,true))
             {
                 varNames.Add(item.VariableName);
             }
@@ -338,7 +337,7 @@ namespace SelviRa.DDSComponents.ViewModels
                     // after the first '=' with spaces trimmed. For a line "x = 2" the result is 2.
                     // A file with fewer than four lines, a line without '=' or a non-integer value
                     // throws, and the empty catch then leaves the result at 0.
-                    convertCurType = int.Parse(File.ReadAllLines("DdsConvertGarnonexConfig.txt")[3].ToString().Split('=')[1].Trim(' '));
+                    convertCurType = int.Parse(File.ReadAllLines("DdsConvertGarnonexConfig.txt")[3].Split('=')[1].Trim(' '));
                 }
                 catch (Exception)
                 {

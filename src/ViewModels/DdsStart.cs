@@ -597,7 +597,7 @@ namespace SelviRa.DDSComponents.ViewModels
 
                         if (wins is Toolkit.Windows.SettingView)
                         {
-                            (wins as Toolkit.Windows.SettingView).Close();
+                            wins.Close();
                         }
 
                     });
@@ -814,7 +814,7 @@ namespace SelviRa.DDSComponents.ViewModels
                 {
                     // Takes the value after '=' on the fourth line of the config file; any read or
                     // parse failure gives 0.
-                    convertCurrentType = int.Parse(System.IO.File.ReadAllLines("DdsConvertEasylabConfig.txt")[3].ToString().Split('=')[1].Trim(' '));
+                    convertCurrentType = int.Parse(System.IO.File.ReadAllLines("DdsConvertEasylabConfig.txt")[3].Split('=')[1].Trim(' '));
 
                 }
                 catch (Exception)
@@ -838,7 +838,7 @@ namespace SelviRa.DDSComponents.ViewModels
 
                     // Takes the value after '=' on the third line of the config file with all
                     // spaces removed; any failure gives "".
-                    convertIp = System.IO.File.ReadAllLines("DdsConvertEasylabConfig.txt")[2].ToString().Split('=')[1].Replace(" ", "");
+                    convertIp = System.IO.File.ReadAllLines("DdsConvertEasylabConfig.txt")[2].Split('=')[1].Replace(" ", "");
 
                 }
                 catch (Exception)

@@ -370,11 +370,11 @@ namespace SelviRa.DDSComponents.Views
             if (selectedItem == null)
                 return;
 
-            if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is MsgDataInfoViewModel parent)
+            if (selectedItem.Parent is MsgDataInfoViewModel parent)
             {
                 parent.UpMoveCommand.Execute(treeList);
             }
-            else if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is SignalInMsgViewModel signalInMsg)
+            else if (selectedItem.Parent is SignalInMsgViewModel signalInMsg)
             {
                 signalInMsg.UpMoveCommand.Execute(treeList);
             }
@@ -393,13 +393,13 @@ namespace SelviRa.DDSComponents.Views
             if (selectedItem == null)
                 return;
 
-            if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is MsgDataInfoViewModel)
+            if (selectedItem.Parent is MsgDataInfoViewModel)
             {
                 ((MsgDataInfoViewModel)this.DataContext).DownMoveCommand.Execute(treeList);
             }
-            else if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is SignalInMsgViewModel)
+            else if (selectedItem.Parent is SignalInMsgViewModel)
             {
-                if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is SignalInMsgViewModel parent)
+                if (selectedItem.Parent is SignalInMsgViewModel parent)
                 {
                     parent.DownMoveCommand.Execute(treeList);
                 }
@@ -419,11 +419,11 @@ namespace SelviRa.DDSComponents.Views
             if (selectedItem == null)
                 return;
 
-            if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is MsgDataInfoViewModel parent)
+            if (selectedItem.Parent is MsgDataInfoViewModel parent)
             {
                 parent.UpMoveCommand.Execute(treeList);
             }
-            else if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is SignalInMsgViewModel signalInMsgViewModel)
+            else if (selectedItem.Parent is SignalInMsgViewModel signalInMsgViewModel)
             {
                 signalInMsgViewModel.UpMoveCommand.Execute(treeList);
             }
@@ -442,11 +442,11 @@ namespace SelviRa.DDSComponents.Views
             if (selectedItem == null)
                 return;
 
-            if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is MsgDataInfoViewModel)
+            if (selectedItem.Parent is MsgDataInfoViewModel)
             {
                 ((MsgDataInfoViewModel)this.DataContext).DownMoveCommand.Execute(treeList);
             }
-            else if (((SignalInMsgViewModel)this.treeList.SelectedItem).Parent is SignalInMsgViewModel signalInMsg)
+            else if (selectedItem.Parent is SignalInMsgViewModel signalInMsg)
             {
                 signalInMsg.DownMoveCommand.Execute(treeList);
             }
